@@ -44,7 +44,7 @@ namespace OFSbasic
                 if (RegInfo.iCancelSync != 0)
                     return bRetVal;
 
-                if (oOrgItem1.Title != oItemB.Title)
+                if (oOrgItem1.Title != oItemB.JobTitle)
                     bRetVal = true;
 
                 if (bRetVal == true)
@@ -85,12 +85,12 @@ namespace OFSbasic
             if (bRetVal == true)
                 return bRetVal;
 
-            // Position 0 is compared with MailingAddress, 1 with BusinessAddress and 2 with
-            // HomeAddress.
+            // Position 0 is compared with BusinessAddress, 1 with HomeAddress and 2 with
+            // OtherAddress, the places the writers put them.
             if (oItemA.PostalAddresses.Count > 0)
             {
                 Google.GData.Extensions.PostalAddress oPostAdd1 = oItemA.PostalAddresses[0];
-                if (oPostAdd1.Value != oItemB.MailingAddress)
+                if (oPostAdd1.Value != oItemB.BusinessAddress)
                     bRetVal = true;
 
                 if (RegInfo.iCancelSync != 0)
@@ -99,7 +99,7 @@ namespace OFSbasic
                 if (oItemA.PostalAddresses.Count > 1)
                 {
                     Google.GData.Extensions.PostalAddress oPostAdd2 = oItemA.PostalAddresses[1];
-                    if (oPostAdd2.Value != oItemB.BusinessAddress)
+                    if (oPostAdd2.Value != oItemB.HomeAddress)
                         bRetVal = true;
 
                     if (RegInfo.iCancelSync != 0)
@@ -108,7 +108,7 @@ namespace OFSbasic
                 if (oItemA.PostalAddresses.Count > 2)
                 {
                     Google.GData.Extensions.PostalAddress oPostAdd3 = oItemA.PostalAddresses[2];
-                    if (oPostAdd3.Value != oItemB.HomeAddress)
+                    if (oPostAdd3.Value != oItemB.OtherAddress)
                         bRetVal = true;
 
                     if (RegInfo.iCancelSync != 0)
@@ -198,9 +198,8 @@ namespace OFSbasic
                 else
                     oOrg.Name = " ";
 
-                // The job title is taken only when a company name is present. Otherwise a blank
-                // title is written.
-                if (oItem.CompanyName != null)
+                // A missing job title is written as a blank title.
+                if (oItem.JobTitle != null)
                     oOrg.Title = oItem.JobTitle;
                 else
                     oOrg.Title = " ";
@@ -347,7 +346,7 @@ namespace OFSbasic
             {
                 // Exceptions are logged here regardless of iPromptErrors. The start and end
                 // messages are written only when it equals 1.
-                fnWriteMessageToLogFile("Error in AddGoogleCalendarItem (" + e.ToString() + ")");
+                fnWriteMessageToLogFile("Error in AddGoogleContactItem (" + e.ToString() + ")");
             }
 
             if (RegInfo.iPromptErrors == 1) RegInfo.fnWriteMessageToLogFile("End of fnAddGoogleContactItem");

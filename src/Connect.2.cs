@@ -577,5 +577,345 @@ namespace OFSbasic
             }
             return;
         }
+
+        private void SyncExchLocalToGlobalCalendar(Int32 iShareNo)
+        {
+            //
+            //  This function syncs the local calendar to the exchange global calendar
+            //
+
+            try
+            {
+                if (iValid != 2)
+                {
+                    fnWriteMessageToLogFile("Software No Longer Active!");
+                    return;
+                }
+                if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("Start of SyncExchLocalToGlobalCalendar"); }
+                Microsoft.Office.Interop.Outlook.NameSpace oNameSpace = _Application.Session as Microsoft.Office.Interop.Outlook.NameSpace;
+                Microsoft.Office.Interop.Outlook.Folder oGFolder = oNameSpace.GetFolderFromID(RegInfo.misShares[iShareNo].sGFolderId, RegInfo.misShares[iShareNo].sGStoreId) as Microsoft.Office.Interop.Outlook.Folder;
+                Microsoft.Office.Interop.Outlook.Folder oLFolder = oNameSpace.GetFolderFromID(RegInfo.misShares[iShareNo].sLFolderId, RegInfo.misShares[iShareNo].sLStoreId) as Microsoft.Office.Interop.Outlook.Folder;
+                double dDays = (System.Convert.ToDouble(RegInfo.misShares[iShareNo].sDays));
+                Int32 iCntRtn = 0;
+                Int32 iCntSkip = 0;
+                DateTime dt = DateTime.Now;
+                DateTime dtback = dt.AddDays(-1);
+                DateTime dtFuture = dt.AddDays(dDays);
+
+                // The same window as the global to local pass, on the local folder.
+                string sFilter = "[End] < '" + dtFuture.ToShortDateString() + "' Or [Recurrence] <> '(none)' ";
+                if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("SyncExchLocalToGlobalCalendar FilterA = [" + sFilter + "]"); }
+                string sFilterBack = "[End] > '" + dtback.ToShortDateString() + "' Or [Recurrence] <> '(none)'";
+                if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("SyncExchLocalToGlobalCalendar FilterB = [" + sFilterBack + "]"); }
+
+                Microsoft.Office.Interop.Outlook.Items oItemsA = oLFolder.Items.Restrict(sFilter);
+                oItemsA.IncludeRecurrences = false;
+                Microsoft.Office.Interop.Outlook.Items oItemsRes = oItemsA.Restrict(sFilterBack);
+                oItemsRes.IncludeRecurrences = false;
+                oItemsRes.Sort("[Start]");
+                foreach (Microsoft.Office.Interop.Outlook.AppointmentItem oCalItemL in oItemsRes)
+                {
+                    if (RegInfo.iCancelSync != 0) { break; } //Check for Cancel Sync
+                    if (oCalItemL.Sensitivity != Microsoft.Office.Interop.Outlook.OlSensitivity.olPrivate)
+                    {
+                        if (oCalItemL.IsRecurring == true)
+                        {
+                            Outlook.RecurrencePattern rp = oCalItemL.GetRecurrencePattern();
+                            if (rp != null)
+                            {
+                                if (rp.PatternEndDate < dtback)
+                                {
+                                    continue;
+                                } // end if
+                            }
+                        }
+                        // iLastGSyncNo is this direction's offset, as in the Google passes.
+                        if (iCntSkip >= RegInfo.misShares[iShareNo].iLastGSyncNo) //Check to see if this has been processed
+                        {
+                            if (iCntRtn >= 10) { break; } //Only do ten at a time
+                            // A local item copied to or from the global folder holds the global
+                            // item's EntryID in OrigEntryId.
+                            Microsoft.Office.Interop.Outlook.AppointmentItem oCalItemG = null;
+                            Microsoft.Office.Interop.Outlook.UserProperty oUserP = oCalItemL.UserProperties.Find("OrigEntryId", System.Type.Missing);
+                            if (oUserP != null)
+                            {
+                                try
+                                {
+                                    oCalItemG = oNameSpace.GetItemFromID(oUserP.Value.ToString(), oGFolder.StoreID) as Microsoft.Office.Interop.Outlook.AppointmentItem;
+                                }
+                                catch (System.Exception e1)
+                                {
+                                    oCalItemG = null;
+                                    if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("No Global Item for OrigEntryId (" + e1.Message + ")"); }
+                                }
+                            }
+                            if (oCalItemG == null)
+                            {
+                                if (RegInfo.iPromptErrors == 1)
+                                {
+                                    RegInfo.fnWriteMessageToLogFile("Adding Global Item Subject=[" + oCalItemL.Subject + "] Start[" + oCalItemL.Start + "] End[" + oCalItemL.End + "]");
+                                }
+                                fnAddCalendarItem(oGFolder, oCalItemL, false, true);
+                            }
+                            else
+                            {
+                                if (RegInfo.iPromptErrors == 1)
+                                {
+                                    RegInfo.fnWriteMessageToLogFile("     Match Found Subject=[" + oCalItemL.Subject + "] Start[" + oCalItemL.Start + "] End[" + oCalItemL.End + "]");
+                                    RegInfo.fnWriteMessageToLogFile("     Comparing LastModificationTime A [" + oCalItemL.LastModificationTime.ToString() + "] B [" + oCalItemG.LastModificationTime.ToString() + "]");
+                                }
+                                if (oCalItemL.LastModificationTime > oCalItemG.LastModificationTime)
+                                {
+                                    if (RegInfo.iCancelSync != 0) { break; } //Check for Cancel Sync
+                                    if (fnCompareCalendarItems(oCalItemG, oCalItemL) == true)
+                                    {
+                                        fnUpdCalendarItem(oCalItemG, oCalItemL);
+                                    }
+                                    else
+                                    {
+                                        if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("      No Differences Found!"); }
+                                    }
+                                }
+                                else
+                                {
+                                    if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("      Global Item Newer! Skipping this Item."); }
+                                }
+                            }
+                            iCntRtn++;
+                            oCalItemG = null;
+                        } // End of end then
+                        iCntSkip++;
+                    } // End of Private Test
+                } // End of For Loop
+                if (iCntRtn < 9)
+                {
+                    RegInfo.misShares[iShareNo].iLastGSyncNo = 0;
+                }
+                else
+                {
+                    RegInfo.misShares[iShareNo].iLastGSyncNo = RegInfo.misShares[iShareNo].iLastGSyncNo + iCntRtn;
+                }
+                if (RegInfo.iCancelSync != 0 && RegInfo.iPromptErrors == 1)
+                {
+                    RegInfo.fnWriteMessageToLogFile("Processing Cancelled in SyncExchLocalToGlobalCalendar");
+                }
+                oItemsA = null;
+                oItemsRes = null;
+                oLFolder = null;
+                oGFolder = null;
+            }
+            catch (System.Exception e)
+            {
+                fnWriteMessageToLogFile("Error in SyncExchLocalToGlobalCalendar (" + e.ToString() + ")");
+            }
+            GC.Collect();
+            if (RegInfo.iPromptErrors == 1)
+            {
+                RegInfo.fnWriteMessageToLogFile("End of SyncExchLocalToGlobalCalendar");
+            }
+            return;
+        }
+
+        private void SyncExchGlobalToLocalContacts(Int32 iShareNo)
+        {
+            //
+            //  This function syncs exchange global contacts to local
+            //
+
+            try
+            {
+                if (iValid != 2)
+                {
+                    fnWriteMessageToLogFile("Software No Longer Active!");
+                    return;
+                }
+                if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("Start of SyncExchGlobalToLocalContacts"); }
+                Microsoft.Office.Interop.Outlook.NameSpace oNameSpace = _Application.Session as Microsoft.Office.Interop.Outlook.NameSpace;
+                Microsoft.Office.Interop.Outlook.Folder oGFolder = oNameSpace.GetFolderFromID(RegInfo.misShares[iShareNo].sGFolderId, RegInfo.misShares[iShareNo].sGStoreId) as Microsoft.Office.Interop.Outlook.Folder;
+                Microsoft.Office.Interop.Outlook.Folder oLFolder = oNameSpace.GetFolderFromID(RegInfo.misShares[iShareNo].sLFolderId, RegInfo.misShares[iShareNo].sLStoreId) as Microsoft.Office.Interop.Outlook.Folder;
+                Int32 iCntRtn = 0;
+                Int32 iCntSkip = 0;
+
+                Microsoft.Office.Interop.Outlook.Items oItems = oGFolder.Items;
+                oItems.Sort("[FileAs]", false);
+                foreach (Microsoft.Office.Interop.Outlook.ContactItem oContactG in oItems)
+                {
+                    if (RegInfo.iCancelSync != 0) { break; } //Check for Cancel Sync
+                    if (oContactG.Sensitivity != Microsoft.Office.Interop.Outlook.OlSensitivity.olPrivate)
+                    {
+                        if (iCntSkip >= RegInfo.misShares[iShareNo].iLastSyncNo) //Check to see if this has been processed
+                        {
+                            if (iCntRtn >= 10) { break; } //Only do ten at a time
+                            Microsoft.Office.Interop.Outlook.ContactItem oContactL = oLFolder.Items.Find("[OrigEntryId] = '" + oContactG.EntryID + "'") as Microsoft.Office.Interop.Outlook.ContactItem;
+                            if (oContactL == null)
+                            {
+                                if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("Adding Local Item Contact=[" + oContactG.FileAs + "]"); }
+                                fnAddContactItem(oLFolder, oContactG, true, false);
+                                oContactG.Close(Microsoft.Office.Interop.Outlook.OlInspectorClose.olDiscard);
+                            }
+                            else
+                            {
+                                if (RegInfo.iPromptErrors == 1)
+                                {
+                                    RegInfo.fnWriteMessageToLogFile("     Match Found Contact=[" + oContactG.FileAs + "]");
+                                    RegInfo.fnWriteMessageToLogFile("     Comparing LastModificationTime A [" + oContactG.LastModificationTime.ToString() + "] B [" + oContactL.LastModificationTime.ToString() + "]");
+                                }
+                                if (oContactG.LastModificationTime > oContactL.LastModificationTime)
+                                {
+                                    if (RegInfo.iCancelSync != 0) { break; } //Check for Cancel Sync
+                                    if (fnCompareContactItems(oContactL, oContactG) == true)
+                                    {
+                                        fnUpdContactItem(oContactL, oContactG);
+                                    }
+                                    else
+                                    {
+                                        if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("      No Differences Found!"); }
+                                    }
+                                }
+                                else
+                                {
+                                    if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("      Local Item Newer! Skipping this Item."); }
+                                }
+                            }
+                            iCntRtn++;
+                            oContactL = null;
+                        }
+                        iCntSkip++;
+                    } // End of Private Test
+                } // End of For Loop
+                if (iCntRtn < 9)
+                {
+                    RegInfo.misShares[iShareNo].iLastSyncNo = 0;
+                }
+                else
+                {
+                    RegInfo.misShares[iShareNo].iLastSyncNo = RegInfo.misShares[iShareNo].iLastSyncNo + iCntRtn;
+                }
+                if (RegInfo.iCancelSync != 0 && RegInfo.iPromptErrors == 1)
+                {
+                    RegInfo.fnWriteMessageToLogFile("Processing Cancelled in SyncExchGlobalToLocalContacts");
+                }
+                oItems = null;
+                oLFolder = null;
+                oGFolder = null;
+            }
+            catch (System.Exception e)
+            {
+                fnWriteMessageToLogFile("Error in SyncExchGlobalToLocalContacts (" + e.ToString() + ")");
+            }
+            GC.Collect();
+            if (RegInfo.iPromptErrors == 1)
+            {
+                RegInfo.fnWriteMessageToLogFile("End of SyncExchGlobalToLocalContacts");
+            }
+            return;
+        }
+
+        private void SyncExchLocalToGlobalContacts(Int32 iShareNo)
+        {
+            //
+            //  This function syncs local contacts to the exchange global contacts
+            //
+
+            try
+            {
+                if (iValid != 2)
+                {
+                    fnWriteMessageToLogFile("Software No Longer Active!");
+                    return;
+                }
+                if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("Start of SyncExchLocalToGlobalContacts"); }
+                Microsoft.Office.Interop.Outlook.NameSpace oNameSpace = _Application.Session as Microsoft.Office.Interop.Outlook.NameSpace;
+                Microsoft.Office.Interop.Outlook.Folder oGFolder = oNameSpace.GetFolderFromID(RegInfo.misShares[iShareNo].sGFolderId, RegInfo.misShares[iShareNo].sGStoreId) as Microsoft.Office.Interop.Outlook.Folder;
+                Microsoft.Office.Interop.Outlook.Folder oLFolder = oNameSpace.GetFolderFromID(RegInfo.misShares[iShareNo].sLFolderId, RegInfo.misShares[iShareNo].sLStoreId) as Microsoft.Office.Interop.Outlook.Folder;
+                Int32 iCntRtn = 0;
+                Int32 iCntSkip = 0;
+
+                Microsoft.Office.Interop.Outlook.Items oItems = oLFolder.Items;
+                oItems.Sort("[FileAs]", false);
+                foreach (Microsoft.Office.Interop.Outlook.ContactItem oContactL in oItems)
+                {
+                    if (RegInfo.iCancelSync != 0) { break; } //Check for Cancel Sync
+                    if (oContactL.Sensitivity != Microsoft.Office.Interop.Outlook.OlSensitivity.olPrivate)
+                    {
+                        if (iCntSkip >= RegInfo.misShares[iShareNo].iLastGSyncNo) //Check to see if this has been processed
+                        {
+                            if (iCntRtn >= 10) { break; } //Only do ten at a time
+                            Microsoft.Office.Interop.Outlook.ContactItem oContactG = null;
+                            Microsoft.Office.Interop.Outlook.UserProperty oUserP = oContactL.UserProperties.Find("OrigEntryId", System.Type.Missing);
+                            if (oUserP != null)
+                            {
+                                try
+                                {
+                                    oContactG = oNameSpace.GetItemFromID(oUserP.Value.ToString(), oGFolder.StoreID) as Microsoft.Office.Interop.Outlook.ContactItem;
+                                }
+                                catch (System.Exception e1)
+                                {
+                                    oContactG = null;
+                                    if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("No Global Item for OrigEntryId (" + e1.Message + ")"); }
+                                }
+                            }
+                            if (oContactG == null)
+                            {
+                                if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("Adding Global Item Contact=[" + oContactL.FileAs + "]"); }
+                                fnAddContactItem(oGFolder, oContactL, false, true);
+                            }
+                            else
+                            {
+                                if (RegInfo.iPromptErrors == 1)
+                                {
+                                    RegInfo.fnWriteMessageToLogFile("     Match Found Contact=[" + oContactL.FileAs + "]");
+                                    RegInfo.fnWriteMessageToLogFile("     Comparing LastModificationTime A [" + oContactL.LastModificationTime.ToString() + "] B [" + oContactG.LastModificationTime.ToString() + "]");
+                                }
+                                if (oContactL.LastModificationTime > oContactG.LastModificationTime)
+                                {
+                                    if (RegInfo.iCancelSync != 0) { break; } //Check for Cancel Sync
+                                    if (fnCompareContactItems(oContactG, oContactL) == true)
+                                    {
+                                        fnUpdContactItem(oContactG, oContactL);
+                                    }
+                                    else
+                                    {
+                                        if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("      No Differences Found!"); }
+                                    }
+                                }
+                                else
+                                {
+                                    if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("      Global Item Newer! Skipping this Item."); }
+                                }
+                            }
+                            iCntRtn++;
+                            oContactG = null;
+                        }
+                        iCntSkip++;
+                    } // End of Private Test
+                } // End of For Loop
+                if (iCntRtn < 9)
+                {
+                    RegInfo.misShares[iShareNo].iLastGSyncNo = 0;
+                }
+                else
+                {
+                    RegInfo.misShares[iShareNo].iLastGSyncNo = RegInfo.misShares[iShareNo].iLastGSyncNo + iCntRtn;
+                }
+                if (RegInfo.iCancelSync != 0 && RegInfo.iPromptErrors == 1)
+                {
+                    RegInfo.fnWriteMessageToLogFile("Processing Cancelled in SyncExchLocalToGlobalContacts");
+                }
+                oItems = null;
+                oLFolder = null;
+                oGFolder = null;
+            }
+            catch (System.Exception e)
+            {
+                fnWriteMessageToLogFile("Error in SyncExchLocalToGlobalContacts (" + e.ToString() + ")");
+            }
+            GC.Collect();
+            if (RegInfo.iPromptErrors == 1)
+            {
+                RegInfo.fnWriteMessageToLogFile("End of SyncExchLocalToGlobalContacts");
+            }
+            return;
+        }
     }
 }

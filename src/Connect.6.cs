@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
-using Google.Contacts;
 using Google.GData.Contacts;
 using Google.GData.Client;
 using Google.GData.Extensions;
@@ -43,6 +42,7 @@ namespace OFSbasic
             }
 
             //Manual transfer of properties
+            oItemM.AllDayEvent = oItem.AllDayEvent;
             oItemM.BillingInformation = oItem.BillingInformation;
             oItemM.Body = oItem.Body;
             oItemM.BusyStatus = oItem.BusyStatus;

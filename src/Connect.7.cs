@@ -12,7 +12,6 @@ using Google.GData.Client;
 using Google.GData.Calendar;
 using Google.GData.Contacts;
 using Google.GData.Extensions;
-using Google.GData.Extensions.Location;
 
 namespace OFSbasic
 {
@@ -212,8 +211,9 @@ namespace OFSbasic
         }
 
         /// <summary>
-        /// Each task and e-mail sync routine only clears the cancel flag for share iShareNo. Errors
-        /// are logged and never thrown to the caller.
+        /// Each task and e-mail sync routine clears the cancel flag and runs one pass of
+        /// fnSyncExchCopiedItems for share iShareNo. Errors are logged and never thrown to the
+        /// caller.
         /// </summary>
         private void SyncExchGlobalToLocalTasks(int iShareNo)
         {
@@ -222,6 +222,7 @@ namespace OFSbasic
                 // Clearing the flag first stops a cancel left over from an earlier run from ending
                 // this one.
                 RegInfo.iCancelSync = 0;
+                fnSyncExchCopiedItems(iShareNo, true, "SyncExchGlobalToLocalTasks");
             }
             catch (Exception exla)
             {
@@ -235,14 +236,15 @@ namespace OFSbasic
         }
 
         /// <summary>
-        /// Same as the global-to-local task routine: it clears the cancel flag and logs errors only
-        /// when iPromptErrors is 1.
+        /// Same as the global-to-local task routine, from the local folder to the shared store.
+        /// Errors are logged only when iPromptErrors is 1.
         /// </summary>
         private void SyncExchLocalToGlobalTasks(int iShareNo)
         {
             try
             {
                 RegInfo.iCancelSync = 0;
+                fnSyncExchCopiedItems(iShareNo, false, "SyncExchLocalToGlobalTasks");
             }
             catch (Exception exla)
             {
@@ -261,6 +263,7 @@ namespace OFSbasic
             try
             {
                 RegInfo.iCancelSync = 0;
+                fnSyncExchCopiedItems(iShareNo, true, "SyncExchGlobalToLocalEmails");
             }
             catch (Exception exla)
             {
@@ -279,6 +282,7 @@ namespace OFSbasic
             try
             {
                 RegInfo.iCancelSync = 0;
+                fnSyncExchCopiedItems(iShareNo, false, "SyncExchLocalToGlobalEmails");
             }
             catch (Exception exla)
             {
@@ -287,6 +291,166 @@ namespace OFSbasic
                     fnWriteMessageToLogFile("Error in SyncExchLocalToGlobalEmails (" + exla.ToString() + ")");
                 }
             }
+        }
+
+        /// <summary>
+        /// One bounded pass of an Exchange Tasks or Email share, in the pattern of the calendar
+        /// passes: ten items a pass from the direction's saved offset, private items skipped,
+        /// pairing by OrigEntryId, the newer side winning. Tasks and e-mails have no field-copy
+        /// helpers, so a copy is made with the item's own Copy and Move, and a newer source that
+        /// differs replaces its older copy.
+        /// </summary>
+        private void fnSyncExchCopiedItems(int iShareNo, bool bGlobalToLocal, string sRoutine)
+        {
+            try
+            {
+                if (iValid != 2)
+                {
+                    fnWriteMessageToLogFile("Software No Longer Active!");
+                    return;
+                }
+                if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("Start of " + sRoutine); }
+                Outlook.NameSpace oNameSpace = _Application.Session;
+                Outlook.Folder oGFolder = oNameSpace.GetFolderFromID(RegInfo.misShares[iShareNo].sGFolderId, RegInfo.misShares[iShareNo].sGStoreId) as Outlook.Folder;
+                Outlook.Folder oLFolder = oNameSpace.GetFolderFromID(RegInfo.misShares[iShareNo].sLFolderId, RegInfo.misShares[iShareNo].sLStoreId) as Outlook.Folder;
+                Outlook.Folder oToFolder = bGlobalToLocal ? oLFolder : oGFolder;
+                // iLastSyncNo is the offset from global to local, iLastGSyncNo the other way.
+                int iLastNo = bGlobalToLocal ? RegInfo.misShares[iShareNo].iLastSyncNo : RegInfo.misShares[iShareNo].iLastGSyncNo;
+                int iCntRtn = 0;
+                int iCntSkip = 0;
+
+                Outlook.Items oItems = (bGlobalToLocal ? oGFolder : oLFolder).Items;
+                oItems.Sort("[Subject]", false);
+                foreach (dynamic oItemS in oItems)
+                {
+                    if (RegInfo.iCancelSync != 0) { break; } //Check for Cancel Sync
+                    if (oItemS.Sensitivity == Outlook.OlSensitivity.olPrivate) { continue; }
+                    if (iCntSkip >= iLastNo) //Check to see if this has been processed
+                    {
+                        if (iCntRtn >= 10) { break; } //Only do ten at a time
+                        // The local item of a pair holds the global item's EntryID in OrigEntryId.
+                        dynamic oItemD = null;
+                        if (bGlobalToLocal)
+                        {
+                            oItemD = oLFolder.Items.Find("[OrigEntryId] = '" + oItemS.EntryID + "'");
+                        }
+                        else
+                        {
+                            Outlook.UserProperty oUserP = oItemS.UserProperties.Find("OrigEntryId", Type.Missing);
+                            if (oUserP != null)
+                            {
+                                try
+                                {
+                                    oItemD = oNameSpace.GetItemFromID(oUserP.Value.ToString(), oGFolder.StoreID);
+                                }
+                                catch (Exception e1)
+                                {
+                                    oItemD = null;
+                                    if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("No Global Item for OrigEntryId (" + e1.Message + ")"); }
+                                }
+                            }
+                        }
+                        if (oItemD == null)
+                        {
+                            if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("Adding Item Subject=[" + oItemS.Subject + "]"); }
+                            fnAddCopiedItem(oItemS, oToFolder, bGlobalToLocal);
+                        }
+                        else
+                        {
+                            if (RegInfo.iPromptErrors == 1)
+                            {
+                                RegInfo.fnWriteMessageToLogFile("     Match Found Subject=[" + oItemS.Subject + "]");
+                                RegInfo.fnWriteMessageToLogFile("     Comparing LastModificationTime A [" + oItemS.LastModificationTime.ToString() + "] B [" + oItemD.LastModificationTime.ToString() + "]");
+                            }
+                            if (oItemS.LastModificationTime > oItemD.LastModificationTime)
+                            {
+                                if (RegInfo.iCancelSync != 0) { break; } //Check for Cancel Sync
+                                if (fnCompareCopiedItems(oItemD, oItemS) == true)
+                                {
+                                    oItemD.Delete();
+                                    fnAddCopiedItem(oItemS, oToFolder, bGlobalToLocal);
+                                }
+                                else
+                                {
+                                    if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("      No Differences Found!"); }
+                                }
+                            }
+                            else
+                            {
+                                if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("      Copy Newer! Skipping this Item."); }
+                            }
+                        }
+                        iCntRtn++;
+                        oItemD = null;
+                    }
+                    iCntSkip++;
+                }
+                // As in the calendar passes: a short batch starts the next pass from the top.
+                iLastNo = iCntRtn < 9 ? 0 : iLastNo + iCntRtn;
+                if (bGlobalToLocal)
+                {
+                    RegInfo.misShares[iShareNo].iLastSyncNo = iLastNo;
+                }
+                else
+                {
+                    RegInfo.misShares[iShareNo].iLastGSyncNo = iLastNo;
+                }
+                if (RegInfo.iCancelSync != 0 && RegInfo.iPromptErrors == 1)
+                {
+                    RegInfo.fnWriteMessageToLogFile("Processing Cancelled in " + sRoutine);
+                }
+                oItems = null;
+                oLFolder = null;
+                oGFolder = null;
+            }
+            catch (Exception e)
+            {
+                fnWriteMessageToLogFile("Error in " + sRoutine + " (" + e.ToString() + ")");
+            }
+            GC.Collect();
+            if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("End of " + sRoutine); }
+        }
+
+        /// <summary>
+        /// Copies a task or e-mail into oFolder with Copy and Move, and links the pair as
+        /// fnAddCalendarItem does: with bSetLocalId the copy holds the original's EntryID,
+        /// otherwise the original holds the copy's.
+        /// </summary>
+        private void fnAddCopiedItem(dynamic oItem, Outlook.Folder oFolder, bool bSetLocalId)
+        {
+            dynamic oNewItem = oItem.Copy();
+            oNewItem = oNewItem.Move(oFolder);
+            dynamic oLinked = bSetLocalId ? oNewItem : oItem;
+            Outlook.UserProperty oOP = oLinked.UserProperties.Find("OrigEntryId", Type.Missing);
+            if (oOP == null)
+            {
+                oLinked.UserProperties.Add("OrigEntryId", Outlook.OlUserPropertyType.olText, false, Type.Missing);
+            }
+            oLinked.UserProperties["OrigEntryId"].Value = bSetLocalId ? oItem.EntryID : oNewItem.EntryID;
+            oLinked.Save();
+        }
+
+        /// <summary>
+        /// True when the two tasks differ in a synced field. A cancel reports no difference.
+        /// </summary>
+        private bool fnCompareCopiedItems(Outlook.TaskItem oItemA, Outlook.TaskItem oItemB)
+        {
+            if (RegInfo.iCancelSync != 0) { return false; }
+            return oItemA.Subject != oItemB.Subject || oItemA.Body != oItemB.Body ||
+                oItemA.StartDate != oItemB.StartDate || oItemA.DueDate != oItemB.DueDate ||
+                oItemA.Status != oItemB.Status || oItemA.PercentComplete != oItemB.PercentComplete ||
+                oItemA.Importance != oItemB.Importance || oItemA.Attachments.Count != oItemB.Attachments.Count;
+        }
+
+        /// <summary>
+        /// True when the two e-mails differ in a synced field. A cancel reports no difference.
+        /// </summary>
+        private bool fnCompareCopiedItems(Outlook.MailItem oItemA, Outlook.MailItem oItemB)
+        {
+            if (RegInfo.iCancelSync != 0) { return false; }
+            return oItemA.Subject != oItemB.Subject || oItemA.Body != oItemB.Body ||
+                oItemA.To != oItemB.To || oItemA.CC != oItemB.CC ||
+                oItemA.Importance != oItemB.Importance || oItemA.Attachments.Count != oItemB.Attachments.Count;
         }
         #endregion
     }

@@ -8,8 +8,6 @@ using Microsoft.Office;
 
 using Microsoft.Office.Interop.Outlook;
 
-using dg;
-using misOFS;
 
 using Google.GData.Client;
 using Google.GData.Extensions;

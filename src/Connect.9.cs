@@ -180,7 +180,6 @@ namespace OFSbasic
                         return bAdded;
                     }
 
-                    oItemB.AllDayEvent = true;
                     oItemB.Body = oItem.Content.Content.ToString();
 
                     if (oItem.Locations.Count > 0)
@@ -859,7 +858,7 @@ namespace OFSbasic
             }
             catch (Exception oError)
             {
-                fnWriteMessageToLogFile("Error in SyncGoogleLocalToGlobalCalendar (" + oError.ToString() + ")");
+                fnWriteMessageToLogFile("Error in SyncGoogleLocalToGlobalContact (" + oError.ToString() + ")");
             }
 
             System.GC.Collect();

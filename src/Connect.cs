@@ -147,6 +147,118 @@ namespace OFSbasic
 		//---------------------------------------------------
 		//---------------------------------------------------
 		/// <summary>
+		/// InitializeAddIn
+		/// read the settings, check the registration, add the toolbar and start the timer
+		/// </summary>
+		private void InitializeAddIn()
+		{
+			RegInfo = new misReg();
+			try
+			{
+				iValid = fnValidateRegistration(RegInfo.sKeyCode, RegInfo.sActCode);
+			}
+			catch (System.Exception e)
+			{
+				iValid = 0;
+				fnWriteMessageToLogFile("Error in fnValidateRegistration (" + e.ToString() + ")");
+			}
+			try
+			{
+				foreach (Outlook.Store oStore in _Application.Session.Stores)
+				{
+					if (oStore.ExchangeStoreType != Outlook.OlExchangeStoreType.olNotExchange)
+					{
+						bUsingExchange = true;
+					}
+				}
+				_Explorer = _Application.ActiveExplorer() as Outlook.ExplorerClass;
+				_Explorer.ExplorerEvents_10_Event_Close += new Outlook.ExplorerEvents_10_CloseEventHandler(_Explorer_ExplorerEvents_10_Event_Close);
+				_Inspectors = _Application.Inspectors;
+				_Inspectors.NewInspector += new Outlook.InspectorsEvents_NewInspectorEventHandler(_Inspectors_NewInspector);
+
+				// the OFS toolbar
+				oCommandBars = _Explorer.CommandBars;
+				oTmpCommandBar = oCommandBars.Add("OFS", Office.MsoBarPosition.msoBarTop, false, true);
+				oCBButton1 = fnAddButton(oTmpCommandBar, "Sync Now");
+				oCBButton1.Click += new Office._CommandBarButtonEvents_ClickEventHandler(SyncNow_Click);
+				oCBButton2 = fnAddButton(oTmpCommandBar, "Sync Delete");
+				oCBButton2.Click += new Office._CommandBarButtonEvents_ClickEventHandler(SyncDelete_Click);
+				oCBButton3 = fnAddButton(oTmpCommandBar, "Cancel");
+				oCBButton3.Click += new Office._CommandBarButtonEvents_ClickEventHandler(SyncCancel_Click);
+				oTmpCommandBar.Visible = true;
+				this.bHasToolbar = true;
+
+				// the OFS Properties button on the Standard toolbar
+				_cbStandard = oCommandBars["Standard"];
+				_ctlCBarButton = fnAddButton(_cbStandard, "OFS Properties");
+				_ctlCBarButton.Click += new Office._CommandBarButtonEvents_ClickEventHandler(ctlCBarButton_Click);
+				this.bHasButton = true;
+
+				// Each processed Increments one min
+				myServiceTimer = new Timer();
+				myServiceTimer.Interval = 60000;
+				myServiceTimer.Tick += new EventHandler(TimerEventProcessor);
+				myServiceTimer.Enabled = true;
+				fnWriteMessageToLogFile("OFS Connection at " + System.DateTime.Now.ToString());
+			}
+			catch (System.Exception e)
+			{
+				fnWriteMessageToLogFile("Error in InitializeAddIn (" + e.ToString() + ")");
+			}
+		}
+		//---------------------------------------------------
+		//---------------------------------------------------
+		/// <summary>
+		/// fnAddButton
+		/// add a caption button to a toolbar
+		/// </summary>
+		private Office.CommandBarButton fnAddButton(Office.CommandBar oBar, string sCaption)
+		{
+			Office.CommandBarButton oButton = (Office.CommandBarButton)oBar.Controls.Add(Office.MsoControlType.msoControlButton, Type.Missing, Type.Missing, Type.Missing, true);
+			oButton.Caption = sCaption;
+			oButton.Tag = sCaption;
+			oButton.Style = Office.MsoButtonStyle.msoButtonCaption;
+			oButton.Visible = true;
+			return oButton;
+		}
+		//---------------------------------------------------
+		//---------------------------------------------------
+		/// <summary>
+		/// ShutdownAddIn
+		/// undo what InitializeAddIn set up, harmless when called again
+		/// </summary>
+		private void ShutdownAddIn()
+		{
+			try
+			{
+				if (myServiceTimer != null)
+				{
+					myServiceTimer.Enabled = false;
+					myServiceTimer.Tick -= new EventHandler(TimerEventProcessor);
+				}
+				RemoveToolbar();
+				if (this.bHasButton)
+				{
+					this.bHasButton = false;
+					_ctlCBarButton.Delete();
+				}
+				if (_Explorer != null)
+				{
+					_Explorer.ExplorerEvents_10_Event_Close -= new Outlook.ExplorerEvents_10_CloseEventHandler(_Explorer_ExplorerEvents_10_Event_Close);
+				}
+				if (_Inspectors != null)
+				{
+					_Inspectors.NewInspector -= new Outlook.InspectorsEvents_NewInspectorEventHandler(_Inspectors_NewInspector);
+				}
+			}
+			catch (System.Exception e)
+			{
+				fnWriteMessageToLogFile("Error in ShutdownAddIn (" + e.ToString() + ")");
+			}
+		}
+		//---------------------------------------------------
+		//---------------------------------------------------
+		/// <summary>
 		///     Implements the OnBeginShutdown method of the IDTExtensibility2 interface.
 		///     Receives notification that the host application is being unloaded.
 		/// </summary>

@@ -726,11 +726,13 @@ namespace OFSbasic
                     lDiffStdHours = Convert.ToInt32(tspan1.TotalHours);
                     lDiffStdMins = 0;
                     // IsDaylightSavingTime is checked against the machine's own time zone, not the
-                    // item's. One of the two offsets is raised by one hour. For example, a -5
-                    // start in winter gives a daylight value of -5 and a standard value of -4.
+                    // item's. lDiffHours ends as the standard offset and lDiffStdHours as the
+                    // daylight one: in summer the measured offset is the daylight one, so the
+                    // standard offset is an hour less; in winter the daylight offset is an hour
+                    // more. US Eastern gives -5 and -4 in either season.
                     if (((Outlook._AppointmentItem)oItem).Start.IsDaylightSavingTime() == true)
                     {
-                        lDiffHours = lDiffHours + 1;
+                        lDiffHours = lDiffHours - 1;
 
                     }
                     else
