@@ -64,21 +64,21 @@ namespace OFSbasic
             // 
             this.tabShares.Location = new System.Drawing.Point(12, 12);
             this.tabShares.Name = "tabShares";
-            this.tabShares.Size = new System.Drawing.Size(460, 250);
+            this.tabShares.Size = new System.Drawing.Size(460, 280);
             this.tabShares.TabIndex = 0;
             this.tabShares.TabPages.Add(this.fnInitializeSharePage(0));
             this.tabShares.TabPages.Add(this.fnInitializeSharePage(1));
             // 
             // txtRefreshRate
             // 
-            this.txtRefreshRate.Location = new System.Drawing.Point(170, 272);
+            this.txtRefreshRate.Location = new System.Drawing.Point(170, 302);
             this.txtRefreshRate.Name = "txtRefreshRate";
             this.txtRefreshRate.Size = new System.Drawing.Size(60, 20);
             this.txtRefreshRate.TabIndex = 1;
             // 
             // chkPromptErrors
             // 
-            this.chkPromptErrors.Location = new System.Drawing.Point(260, 272);
+            this.chkPromptErrors.Location = new System.Drawing.Point(260, 302);
             this.chkPromptErrors.Name = "chkPromptErrors";
             this.chkPromptErrors.Size = new System.Drawing.Size(200, 20);
             this.chkPromptErrors.TabIndex = 2;
@@ -86,27 +86,27 @@ namespace OFSbasic
             // 
             // txtKeyCode
             // 
-            this.txtKeyCode.Location = new System.Drawing.Point(170, 300);
+            this.txtKeyCode.Location = new System.Drawing.Point(170, 330);
             this.txtKeyCode.Name = "txtKeyCode";
             this.txtKeyCode.Size = new System.Drawing.Size(300, 20);
             this.txtKeyCode.TabIndex = 3;
             // 
             // txtActCode
             // 
-            this.txtActCode.Location = new System.Drawing.Point(170, 328);
+            this.txtActCode.Location = new System.Drawing.Point(170, 358);
             this.txtActCode.Name = "txtActCode";
             this.txtActCode.Size = new System.Drawing.Size(300, 20);
             this.txtActCode.TabIndex = 4;
             // 
             // lblRegStatus
             // 
-            this.lblRegStatus.Location = new System.Drawing.Point(12, 358);
+            this.lblRegStatus.Location = new System.Drawing.Point(12, 388);
             this.lblRegStatus.Name = "lblRegStatus";
             this.lblRegStatus.Size = new System.Drawing.Size(300, 20);
             // 
             // btnOK
             // 
-            this.btnOK.Location = new System.Drawing.Point(316, 384);
+            this.btnOK.Location = new System.Drawing.Point(316, 414);
             this.btnOK.Name = "btnOK";
             this.btnOK.Size = new System.Drawing.Size(75, 25);
             this.btnOK.TabIndex = 5;
@@ -116,7 +116,7 @@ namespace OFSbasic
             // 
             // btnCancel
             // 
-            this.btnCancel.Location = new System.Drawing.Point(397, 384);
+            this.btnCancel.Location = new System.Drawing.Point(397, 414);
             this.btnCancel.Name = "btnCancel";
             this.btnCancel.Size = new System.Drawing.Size(75, 25);
             this.btnCancel.TabIndex = 6;
@@ -128,14 +128,14 @@ namespace OFSbasic
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.ClientSize = new System.Drawing.Size(484, 421);
+            this.ClientSize = new System.Drawing.Size(484, 451);
             this.Controls.Add(this.tabShares);
-            this.Controls.Add(this.fnNewLabel("Refresh Rate (minutes)", 12, 275));
+            this.Controls.Add(this.fnNewLabel("Refresh Rate (minutes)", 12, 305));
             this.Controls.Add(this.txtRefreshRate);
             this.Controls.Add(this.chkPromptErrors);
-            this.Controls.Add(this.fnNewLabel("Registration Key", 12, 303));
+            this.Controls.Add(this.fnNewLabel("Registration Key", 12, 333));
             this.Controls.Add(this.txtKeyCode);
-            this.Controls.Add(this.fnNewLabel("Activation Code", 12, 331));
+            this.Controls.Add(this.fnNewLabel("Activation Code", 12, 361));
             this.Controls.Add(this.txtActCode);
             this.Controls.Add(this.lblRegStatus);
             this.Controls.Add(this.btnOK);
@@ -191,7 +191,7 @@ namespace OFSbasic
         {
             System.Windows.Forms.Label oLabel = new System.Windows.Forms.Label();
             oLabel.Location = new System.Drawing.Point(iX, iY);
-            oLabel.Size = new System.Drawing.Size(150, 20);
+            oLabel.Size = new System.Drawing.Size(iX < 10 ? 110 : 150, 20);
             oLabel.Text = sText;
             return oLabel;
         }
