@@ -578,6 +578,28 @@ namespace OFSbasic
             return;
         }
 
+        /// <summary>
+        /// The global item that a local item is linked to by its OrigEntryId, or null when it has
+        /// no link or the linked item is gone.
+        /// </summary>
+        private object fnGetLinkedGlobalItem(Microsoft.Office.Interop.Outlook.NameSpace oNameSpace, Microsoft.Office.Interop.Outlook.UserProperties oUserProperties, string sGStoreId)
+        {
+            Microsoft.Office.Interop.Outlook.UserProperty oUserP = oUserProperties.Find("OrigEntryId", System.Type.Missing);
+            if (oUserP == null)
+            {
+                return null;
+            }
+            try
+            {
+                return oNameSpace.GetItemFromID(oUserP.Value.ToString(), sGStoreId);
+            }
+            catch (System.Exception e1)
+            {
+                if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("No Global Item for OrigEntryId (" + e1.Message + ")"); }
+                return null;
+            }
+        }
+
         private void SyncExchLocalToGlobalCalendar(Int32 iShareNo)
         {
             //
@@ -635,20 +657,7 @@ namespace OFSbasic
                             if (iCntRtn >= 10) { break; } //Only do ten at a time
                             // A local item copied to or from the global folder holds the global
                             // item's EntryID in OrigEntryId.
-                            Microsoft.Office.Interop.Outlook.AppointmentItem oCalItemG = null;
-                            Microsoft.Office.Interop.Outlook.UserProperty oUserP = oCalItemL.UserProperties.Find("OrigEntryId", System.Type.Missing);
-                            if (oUserP != null)
-                            {
-                                try
-                                {
-                                    oCalItemG = oNameSpace.GetItemFromID(oUserP.Value.ToString(), oGFolder.StoreID) as Microsoft.Office.Interop.Outlook.AppointmentItem;
-                                }
-                                catch (System.Exception e1)
-                                {
-                                    oCalItemG = null;
-                                    if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("No Global Item for OrigEntryId (" + e1.Message + ")"); }
-                                }
-                            }
+                            Microsoft.Office.Interop.Outlook.AppointmentItem oCalItemG = fnGetLinkedGlobalItem(oNameSpace, oCalItemL.UserProperties, oGFolder.StoreID) as Microsoft.Office.Interop.Outlook.AppointmentItem;
                             if (oCalItemG == null)
                             {
                                 if (RegInfo.iPromptErrors == 1)
@@ -841,20 +850,7 @@ namespace OFSbasic
                         if (iCntSkip >= RegInfo.misShares[iShareNo].iLastGSyncNo) //Check to see if this has been processed
                         {
                             if (iCntRtn >= 10) { break; } //Only do ten at a time
-                            Microsoft.Office.Interop.Outlook.ContactItem oContactG = null;
-                            Microsoft.Office.Interop.Outlook.UserProperty oUserP = oContactL.UserProperties.Find("OrigEntryId", System.Type.Missing);
-                            if (oUserP != null)
-                            {
-                                try
-                                {
-                                    oContactG = oNameSpace.GetItemFromID(oUserP.Value.ToString(), oGFolder.StoreID) as Microsoft.Office.Interop.Outlook.ContactItem;
-                                }
-                                catch (System.Exception e1)
-                                {
-                                    oContactG = null;
-                                    if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("No Global Item for OrigEntryId (" + e1.Message + ")"); }
-                                }
-                            }
+                            Microsoft.Office.Interop.Outlook.ContactItem oContactG = fnGetLinkedGlobalItem(oNameSpace, oContactL.UserProperties, oGFolder.StoreID) as Microsoft.Office.Interop.Outlook.ContactItem;
                             if (oContactG == null)
                             {
                                 if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("Adding Global Item Contact=[" + oContactL.FileAs + "]"); }

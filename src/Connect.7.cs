@@ -329,27 +329,9 @@ namespace OFSbasic
                     {
                         if (iCntRtn >= 10) { break; } //Only do ten at a time
                         // The local item of a pair holds the global item's EntryID in OrigEntryId.
-                        dynamic oItemD = null;
-                        if (bGlobalToLocal)
-                        {
-                            oItemD = oLFolder.Items.Find("[OrigEntryId] = '" + oItemS.EntryID + "'");
-                        }
-                        else
-                        {
-                            Outlook.UserProperty oUserP = oItemS.UserProperties.Find("OrigEntryId", Type.Missing);
-                            if (oUserP != null)
-                            {
-                                try
-                                {
-                                    oItemD = oNameSpace.GetItemFromID(oUserP.Value.ToString(), oGFolder.StoreID);
-                                }
-                                catch (Exception e1)
-                                {
-                                    oItemD = null;
-                                    if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("No Global Item for OrigEntryId (" + e1.Message + ")"); }
-                                }
-                            }
-                        }
+                        dynamic oItemD = bGlobalToLocal
+                            ? oLFolder.Items.Find("[OrigEntryId] = '" + oItemS.EntryID + "'")
+                            : fnGetLinkedGlobalItem(oNameSpace, oItemS.UserProperties, oGFolder.StoreID);
                         if (oItemD == null)
                         {
                             if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("Adding Item Subject=[" + oItemS.Subject + "]"); }
