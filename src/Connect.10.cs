@@ -30,13 +30,15 @@ namespace OFSbasic
             if (bRetVal == true)
                 return bRetVal;
 
-            // Fields are matched by position in each online list, not by Rel. Entries past the
-            // last mapped position are never compared, and a missing entry skips its Outlook
-            // field.
+            // The first entry of each online list is compared with its fixed Outlook field, and
+            // a null Outlook value with the placeholder the writers upload for it. The entries
+            // after it are matched to Outlook fields by Rel, as fnUpdLocalGoogleContactItem reads
+            // them. Entries past the last compared position are never compared, and a missing
+            // entry skips its Outlook field.
             if (oItemA.Organizations.Count > 0)
             {
                 Google.GData.Extensions.Organization oOrgItem1 = oItemA.Organizations[0];
-                if (oOrgItem1.Name != oItemB.CompanyName)
+                if (oOrgItem1.Name != (oItemB.CompanyName ?? " "))
                     bRetVal = true;
 
                 // The cancel check sits between the two comparisons, so a difference already found
@@ -44,7 +46,7 @@ namespace OFSbasic
                 if (RegInfo.iCancelSync != 0)
                     return bRetVal;
 
-                if (oOrgItem1.Title != oItemB.JobTitle)
+                if (oOrgItem1.Title != (oItemB.JobTitle ?? " "))
                     bRetVal = true;
 
                 if (bRetVal == true)
@@ -54,18 +56,16 @@ namespace OFSbasic
             if (oItemA.Emails.Count > 0)
             {
                 Google.GData.Extensions.EMail oEmail1 = oItemA.Emails[0];
-                if (oEmail1.Address != oItemB.Email1Address)
+                if (oEmail1.Address != (oItemB.Email1Address ?? "unknown"))
                     bRetVal = true;
 
                 if (RegInfo.iCancelSync != 0)
                     return bRetVal;
 
-                // With two online e-mails, only Email1Address and Email2Address are compared, and
-                // Email3Address is ignored even if it is set.
                 if (oItemA.Emails.Count > 1)
                 {
                     Google.GData.Extensions.EMail oEmail2 = oItemA.Emails[1];
-                    if (oEmail2.Address != oItemB.Email2Address)
+                    if (oEmail2.Address != fnGetContactFieldByRel(oItemB, "E", oEmail2.Rel, oEmail2.Address))
                         bRetVal = true;
 
                     if (RegInfo.iCancelSync != 0)
@@ -74,7 +74,7 @@ namespace OFSbasic
                 if (oItemA.Emails.Count > 2)
                 {
                     Google.GData.Extensions.EMail oEmail3 = oItemA.Emails[2];
-                    if (oEmail3.Address != oItemB.Email3Address)
+                    if (oEmail3.Address != fnGetContactFieldByRel(oItemB, "E", oEmail3.Rel, oEmail3.Address))
                         bRetVal = true;
 
                     if (RegInfo.iCancelSync != 0)
@@ -85,12 +85,12 @@ namespace OFSbasic
             if (bRetVal == true)
                 return bRetVal;
 
-            // Position 0 is compared with BusinessAddress, 1 with HomeAddress and 2 with
-            // OtherAddress, the places the writers put them.
+            // Position 0 is compared with BusinessAddress, 1 and 2 with HomeAddress or
+            // OtherAddress by Rel.
             if (oItemA.PostalAddresses.Count > 0)
             {
                 Google.GData.Extensions.PostalAddress oPostAdd1 = oItemA.PostalAddresses[0];
-                if (oPostAdd1.Value != oItemB.BusinessAddress)
+                if (oPostAdd1.Value != (oItemB.BusinessAddress ?? "unknown"))
                     bRetVal = true;
 
                 if (RegInfo.iCancelSync != 0)
@@ -99,7 +99,7 @@ namespace OFSbasic
                 if (oItemA.PostalAddresses.Count > 1)
                 {
                     Google.GData.Extensions.PostalAddress oPostAdd2 = oItemA.PostalAddresses[1];
-                    if (oPostAdd2.Value != oItemB.HomeAddress)
+                    if (oPostAdd2.Value != fnGetContactFieldByRel(oItemB, "A", oPostAdd2.Rel, oPostAdd2.Value))
                         bRetVal = true;
 
                     if (RegInfo.iCancelSync != 0)
@@ -108,7 +108,7 @@ namespace OFSbasic
                 if (oItemA.PostalAddresses.Count > 2)
                 {
                     Google.GData.Extensions.PostalAddress oPostAdd3 = oItemA.PostalAddresses[2];
-                    if (oPostAdd3.Value != oItemB.OtherAddress)
+                    if (oPostAdd3.Value != fnGetContactFieldByRel(oItemB, "A", oPostAdd3.Rel, oPostAdd3.Value))
                         bRetVal = true;
 
                     if (RegInfo.iCancelSync != 0)
@@ -119,12 +119,12 @@ namespace OFSbasic
             if (bRetVal == true)
                 return bRetVal;
 
-            // Positions 0 to 3 map to business phone, business fax, home phone and home fax. A
-            // fifth online number, such as a mobile, is not compared.
+            // Position 0 maps to the business phone, positions 1 to 3 to business fax, home
+            // phone, home fax or mobile by Rel. A fifth online number is not compared.
             if (oItemA.Phonenumbers.Count > 0)
             {
                 Google.GData.Extensions.PhoneNumber oPhone1 = oItemA.Phonenumbers[0];
-                if (oPhone1.Value != oItemB.BusinessTelephoneNumber)
+                if (oPhone1.Value != (oItemB.BusinessTelephoneNumber ?? "000-000-0000"))
                     bRetVal = true;
 
                 if (RegInfo.iCancelSync != 0)
@@ -133,7 +133,7 @@ namespace OFSbasic
                 if (oItemA.Phonenumbers.Count > 1)
                 {
                     Google.GData.Extensions.PhoneNumber oPhone2 = oItemA.Phonenumbers[1];
-                    if (oPhone2.Value != oItemB.BusinessFaxNumber)
+                    if (oPhone2.Value != fnGetContactFieldByRel(oItemB, "P", oPhone2.Rel, oPhone2.Value))
                         bRetVal = true;
 
                     if (RegInfo.iCancelSync != 0)
@@ -143,7 +143,7 @@ namespace OFSbasic
                 if (oItemA.Phonenumbers.Count > 2)
                 {
                     Google.GData.Extensions.PhoneNumber oPhone3 = oItemA.Phonenumbers[2];
-                    if (oPhone3.Value != oItemB.HomeTelephoneNumber)
+                    if (oPhone3.Value != fnGetContactFieldByRel(oItemB, "P", oPhone3.Rel, oPhone3.Value))
                         bRetVal = true;
 
                     if (RegInfo.iCancelSync != 0)
@@ -153,7 +153,7 @@ namespace OFSbasic
                 if (oItemA.Phonenumbers.Count > 3)
                 {
                     Google.GData.Extensions.PhoneNumber oPhone4 = oItemA.Phonenumbers[3];
-                    if (oPhone4.Value != oItemB.HomeFaxNumber)
+                    if (oPhone4.Value != fnGetContactFieldByRel(oItemB, "P", oPhone4.Rel, oPhone4.Value))
                         bRetVal = true;
 
                     if (RegInfo.iCancelSync != 0)
@@ -173,6 +173,25 @@ namespace OFSbasic
                 bRetVal = true;
 
             return bRetVal;
+        }
+
+        // The Outlook field that fnUpdLocalGoogleContactItem fills from an online e-mail (E),
+        // postal address (A) or phone number (P) after the first, chosen by its Rel. An entry of a
+        // type it does not copy is not compared, so its own value comes back.
+        private string fnGetContactFieldByRel(ContactItem oItem, string sKind, string sRel, string sValue)
+        {
+            switch (sKind + sRel)
+            {
+                case "Ehttp://schemas.google.com/g/2005#home": return oItem.Email2Address;
+                case "Ehttp://schemas.google.com/g/2005#other": return oItem.Email3Address;
+                case "Ahttp://schemas.google.com/g/2005#home": return oItem.HomeAddress;
+                case "Ahttp://schemas.google.com/g/2005#other": return oItem.OtherAddress;
+                case "Phttp://schemas.google.com/g/2005#work_fax": return oItem.BusinessFaxNumber;
+                case "Phttp://schemas.google.com/g/2005#home": return oItem.HomeTelephoneNumber;
+                case "Phttp://schemas.google.com/g/2005#home_fax": return oItem.HomeFaxNumber;
+                case "Phttp://schemas.google.com/g/2005#mobile": return oItem.MobileTelephoneNumber;
+                default: return sValue;
+            }
         }
 
         //add item to gContacts

@@ -121,6 +121,12 @@ namespace OFSbasic
                         Outlook.RecurrencePattern recurrenceN = oNewItem.GetRecurrencePattern();
                         recurrenceN.RecurrenceType = recurrenceP.RecurrenceType;
                         recurrenceN.DayOfWeekMask = recurrenceP.DayOfWeekMask;
+                        // Every Nth day, week, month or year, and the day of the month, the month
+                        // and the Nth weekday where the pattern's type uses them (0 where not).
+                        recurrenceN.Interval = recurrenceP.Interval;
+                        if (recurrenceP.DayOfMonth > 0) recurrenceN.DayOfMonth = recurrenceP.DayOfMonth;
+                        if (recurrenceP.MonthOfYear > 0) recurrenceN.MonthOfYear = recurrenceP.MonthOfYear;
+                        if (recurrenceP.Instance > 0) recurrenceN.Instance = recurrenceP.Instance;
                         recurrenceN.PatternStartDate = recurrenceP.PatternStartDate;
 
                         // Limit the recurrance patter end date to 20 years in the future.

@@ -173,11 +173,17 @@ namespace OFSbasic
 						{
 							// Each attachment goes through a temp file named after the
 							// attachment's own file name, which is removed again right after it
-							// has been added to the copy.
+							// has been added to the copy, or has failed to be.
 							sTempFileName = System.IO.Path.GetTempPath() + System.IO.Path.GetFileName(oAttach.FileName);
 							oAttach.SaveAsFile(sTempFileName);
-							oContact.Attachments.Add(sTempFileName, Microsoft.Office.Interop.Outlook.OlAttachmentType.olByValue, System.Type.Missing, oAttach.DisplayName);
-							System.IO.File.Delete(sTempFileName);
+							try
+							{
+								oContact.Attachments.Add(sTempFileName, Microsoft.Office.Interop.Outlook.OlAttachmentType.olByValue, System.Type.Missing, oAttach.DisplayName);
+							}
+							finally
+							{
+								System.IO.File.Delete(sTempFileName);
+							}
 							// A cancel during the attachment loop only stops the loop; the check
 							// below then deletes the partly built copy.
 							if (RegInfo.iCancelSync != 0)

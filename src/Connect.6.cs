@@ -79,6 +79,12 @@ namespace OFSbasic
 
                 rpm.RecurrenceType = rp.RecurrenceType;
                 rpm.DayOfWeekMask = rp.DayOfWeekMask;
+                // As fnAddCalendarItem copies them: the interval, and the day of the month, the
+                // month and the Nth weekday where the pattern's type uses them.
+                rpm.Interval = rp.Interval;
+                if (rp.DayOfMonth > 0) rpm.DayOfMonth = rp.DayOfMonth;
+                if (rp.MonthOfYear > 0) rpm.MonthOfYear = rp.MonthOfYear;
+                if (rp.Instance > 0) rpm.Instance = rp.Instance;
                 rpm.PatternStartDate = rp.PatternStartDate;
 
                 // The end date is copied only if its year is at most the current year plus 20;

@@ -127,7 +127,7 @@ namespace OFSbasic
                                     sLocalEntryId = Enter.Locations[1].ValueString;
                                     if (RegInfo.iPromptErrors == 1)
                                         RegInfo.fnWriteMessageToLogFile("Item Lookup by EntryID =[" + sLocalEntryId + "]");
-                                    if (Enter.Summary.Text.Length > 0)
+                                    if (!string.IsNullOrEmpty(sLocalEntryId))
                                         oItem = oEZFolder.Items.Find("[EntryID] = '" + sLocalEntryId + "'") as Microsoft.Office.Interop.Outlook.AppointmentItem;
                                 }
                             }

@@ -263,6 +263,11 @@ namespace OFSbasic
                                     break;
                             }
 
+                            // Every Nth day, week or month; a yearly series stays every year.
+                            if (oRecur.sFreq != "YEARLY")
+                            {
+                                oRecurPattern.Interval = oRecur.iInterval;
+                            }
                             oRecurPattern.PatternStartDate = oRecur.dtStart;
 
                             // PatternEndDate is set only when the UNTIL year is at most 20 years
@@ -270,7 +275,7 @@ namespace OFSbasic
                             // Outlook sets it by default.
                             if (oRecur.dtUntil.Year <= (DateTime.Now.Year + 20))
                             {
-                                oRecurPattern.PatternEndDate = oRecur.dtUntil;
+                                oRecurPattern.PatternEndDate = oRecur.dtUntil.Date;
                             }
                             oRecurPattern.StartTime = oRecur.dtStart;
                             oRecurPattern.EndTime = oRecur.dtEnd;

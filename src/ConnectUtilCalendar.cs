@@ -136,7 +136,7 @@ namespace OFSbasic {
 			if (bFound == true) { return bFound; }
             if ( RegInfo.iCancelSync != 0 ) { return bFound; }
             if ( oItemA.IsRecurring == true ) {
-                // Only these six pattern properties are compared. Any other pattern property can
+                // Only these seven pattern properties are compared. Any other pattern property can
                 // differ without being reported.
                 Microsoft.Office.Interop.Outlook.RecurrencePattern oRecurrencePatternA = oItemA.GetRecurrencePattern();
                 Microsoft.Office.Interop.Outlook.RecurrencePattern oRecurrencePatternB = oItemB.GetRecurrencePattern();
@@ -156,6 +156,9 @@ namespace OFSbasic {
                 if ( bFound == true ) { return bFound; }
                 if ( RegInfo.iCancelSync != 0 ) { return bFound; }
                 if ( oRecurrencePatternB.DayOfWeekMask != oRecurrencePatternA.DayOfWeekMask ) bFound = true;
+                if ( bFound == true ) { return bFound; }
+                if ( RegInfo.iCancelSync != 0 ) { return bFound; }
+                if ( oRecurrencePatternB.Interval != oRecurrencePatternA.Interval ) bFound = true;
                 if ( bFound == true ) { return bFound; }
                 if ( RegInfo.iCancelSync != 0 ) { return bFound; }
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
 
@@ -28,6 +29,7 @@ namespace OFSbasic
         public DateTime dtStart;
         public DateTime dtEnd;
         public DateTime dtUntil;
+        public int iInterval;
         public misReg RegInfo;
 
         /// <summary>
@@ -57,6 +59,7 @@ namespace OFSbasic
             dtStart = DateTime.Now;
             dtEnd = DateTime.Now;
             dtUntil = DateTime.Now;
+            iInterval = 1;
             RegInfo = null;
         }
 
@@ -362,8 +365,7 @@ namespace OFSbasic
                         if (s.IndexOf("T") > 0)
                         {
                             // Builds the date as MM-dd-yyyy. DateTime.Parse further down reads
-                            // this using the current culture, so the month and day order depends
-                            // on the machine's settings.
+                            // this with the invariant culture, whatever the machine's settings.
                             sStartDate = s.Substring(4, 2) + "-" + s.Substring(6, 2) + "-" + s.Substring(0, 4);
                             sStartTime = s.Substring(9, 2) + ":" + s.Substring(11, 2) + ":" + s.Substring(13, 2);
                         }
@@ -417,9 +419,13 @@ namespace OFSbasic
                     iPos = 0;
                     iLen = 0;
                     iPos = sRrule.IndexOf("FREQ=");
-                    // FREQ must be followed by ";" to be read. If FREQ is the last part of the
-                    // rule, no ";" is found and sFreq stays empty.
+                    // Like BYDAY, FREQ may be the last part of the rule: a missing ";" falls
+                    // back to the end of the string.
                     iLen = sRrule.IndexOf(";", iPos + 5);
+                    if (iLen < 0)
+                    {
+                        iLen = sRrule.Length;
+                    }
                     if (iLen > 0)
                     {
                         s = sRrule.Substring(iPos + 5, iLen - (iPos + 5));
@@ -429,14 +435,28 @@ namespace OFSbasic
                         sFreq = s;
                     }
 
+                    // INTERVAL, every Nth day, week, month or year, stays 1 when absent.
+                    iPos = sRrule.IndexOf("INTERVAL=");
+                    if (iPos >= 0)
+                    {
+                        iLen = sRrule.IndexOf(";", iPos);
+                        if (iLen < 0)
+                        {
+                            iLen = sRrule.Length;
+                        }
+                        iInterval = Convert.ToInt32(sRrule.Substring(iPos + 9, iLen - (iPos + 9)));
+                    }
+
                     s = "";
                     iPos = 0;
                     iLen = 0;
                     iPos = sRrule.IndexOf("WKST=");
-                    // WKST is taken as exactly two letters. If WKST= is absent, iPos is -1 and
-                    // this reads two characters from index 4 of the rule instead, for example "LE"
-                    // from "RRULE:".
-                    s = sRrule.Substring(iPos + 5, 2);
+                    // WKST is taken as exactly two letters. If WKST= is absent, sWkst stays
+                    // empty.
+                    if (iPos >= 0)
+                    {
+                        s = sRrule.Substring(iPos + 5, 2);
+                    }
                     if (s != "")
                     {
                         sWkst = s;
@@ -449,16 +469,20 @@ namespace OFSbasic
                     iPos = sRrule.IndexOf("UNTIL=");
                     // An open-ended rule gets an end date far in the future, so later comparisons
                     // against dtUntil treat it as never ending. The string is parsed with the
-                    // current culture like the other dates.
+                    // invariant culture like the other dates.
                     if (iPos < 0)
                     {
-                        dtUntil = DateTime.Parse("12-31-4500 00:00:00");
+                        dtUntil = DateTime.Parse("12-31-4500 00:00:00", CultureInfo.InvariantCulture);
                     }
                     else
                     {
-                        // UNTIL must be followed by ";" to be read. Otherwise s stays empty and
-                        // dtUntil keeps its value from Clear, which is the current time.
+                        // UNTIL may be the last part of the rule: a missing ";" falls back to
+                        // the end of the string.
                         iLen = sRrule.IndexOf(";", iPos + 6);
+                        if (iLen < 0)
+                        {
+                            iLen = sRrule.Length;
+                        }
                         if (iLen > 0)
                         {
                             s = sRrule.Substring(iPos + 6, iLen - (iPos + 6));
@@ -467,17 +491,21 @@ namespace OFSbasic
                         {
                             if (s.IndexOf("T") > 0)
                             {
-                                // Any trailing "Z" after HHmmss is ignored. The UNTIL time is
-                                // parsed as a local time, not as UTC.
+                                // A trailing "Z" after HHmmss marks a UTC time, which is turned
+                                // into local time; without it the time is local already.
                                 sU = s.Substring(4, 2) + "-" + s.Substring(6, 2) + "-" + s.Substring(0, 4);
                                 sT = s.Substring(9, 2) + ":" + s.Substring(11, 2) + ":" + s.Substring(13, 2);
-                                dtUntil = DateTime.Parse(sU + " " + sT);
+                                dtUntil = DateTime.Parse(sU + " " + sT, CultureInfo.InvariantCulture);
+                                if (s.EndsWith("Z"))
+                                {
+                                    dtUntil = DateTime.SpecifyKind(dtUntil, DateTimeKind.Utc).ToLocalTime();
+                                }
                             }
                             else
                             {
                                 sU = s.Substring(4, 2) + "-" + s.Substring(6, 2) + "-" + s.Substring(0, 4);
                                 sT = "00:00:00";
-                                dtUntil = DateTime.Parse(sU + " " + sT);
+                                dtUntil = DateTime.Parse(sU + " " + sT, CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -487,17 +515,15 @@ namespace OFSbasic
                     iPos = 0;
                     iLen = 0;
                     iPos = sRrule.IndexOf("BYDAY=");
-                    // Unlike FREQ, BYDAY is allowed to be the last part of the rule. A missing ";"
-                    // falls back to the end of the string.
-                    iLen = sRrule.IndexOf(";", iPos);
+                    // BYDAY is allowed to be the last part of the rule. A missing ";" falls back
+                    // to the end of the string, and a missing BYDAY= leaves sDay empty.
+                    iLen = iPos < 0 ? 0 : sRrule.IndexOf(";", iPos);
                     if (iLen < 0)
                     {
                         iLen = sRrule.Length;
                     }
                     if (iLen > 0)
                     {
-                        // If BYDAY= is absent, iPos is -1 and this takes text starting at index 5,
-                        // so sDay gets rule text rather than day codes.
                         s = sRrule.Substring(iPos + 6, iLen - (iPos + 6));
                     }
                     if (s != "")
@@ -529,8 +555,8 @@ namespace OFSbasic
 
 
                 // build date and times 
-                dtStart = DateTime.Parse(sStartDate + " " + sStartTime);
-                dtEnd = DateTime.Parse(sEndDate + " " + sEndTime);
+                dtStart = DateTime.Parse(sStartDate + " " + sStartTime, CultureInfo.InvariantCulture);
+                dtEnd = DateTime.Parse(sEndDate + " " + sEndTime, CultureInfo.InvariantCulture);
 
                 // True only when every step, including both date parses, succeeded. Fields set
                 // before a failure keep their values even when the result is false.
@@ -604,7 +630,7 @@ namespace OFSbasic
                             strFreq = "WEEKLY"; break;
                         // Nth-weekday and fixed-day monthly patterns both map to MONTHLY, and the
                         // yearly kinds both map to YEARLY. Which day of the month or year is meant
-                        // is not carried into the rule.
+                        // is added to the rule below.
                         case Outlook.OlRecurrenceType.olRecursMonthNth:
                             strFreq = "MONTHLY"; break;
                         case Outlook.OlRecurrenceType.olRecursMonthly:
@@ -619,13 +645,23 @@ namespace OFSbasic
                     }
                     // recurrence rule
                     strRrule = "RRULE:FREQ=" + strFreq + ";";
-                    // This fixed text keeps WKST followed by a ";" so that the FREQ and UNTIL
-                    // values ahead of it are each closed by ";", which LoadRecurrenceData needs to
-                    // read them.
+                    // The week always starts on Sunday.
                     strRrule = strRrule + "WKST=SU;";
-                    // PatternEndDate is written with a "Z" suffix and no conversion to UTC.
-                    // LoadRecurrenceData ignores the "Z" when it reads the value back.
-                    strRrule = strRrule + "UNTIL=" + oRec.PatternEndDate.ToString("yyyyMMdd") + "T" + oRec.PatternEndDate.ToString("HHmmss") + "Z;";
+                    // UNTIL is the start of the last occurrence, on PatternEndDate at the item's
+                    // start time, in UTC as its "Z" says.
+                    System.DateTime dtUntilUTC = oRec.PatternEndDate.Date.Add(((Outlook._AppointmentItem)oItem).Start.TimeOfDay).ToUniversalTime();
+                    strRrule = strRrule + "UNTIL=" + dtUntilUTC.ToString("yyyyMMdd") + "T" + dtUntilUTC.ToString("HHmmss") + "Z;";
+                    // Every Nth day, week or month (a yearly pattern keeps every year), and which
+                    // day is meant: the fixed day of the month, the month of a yearly series, and
+                    // for the Nth-weekday kinds the Nth of the BYDAY days (Instance 5 is the last).
+                    if (oRec.Interval > 1 && strFreq != "YEARLY")
+                        strRrule = strRrule + "INTERVAL=" + oRec.Interval + ";";
+                    if (oRec.RecurrenceType == Outlook.OlRecurrenceType.olRecursMonthly || oRec.RecurrenceType == Outlook.OlRecurrenceType.olRecursYearly)
+                        strRrule = strRrule + "BYMONTHDAY=" + oRec.DayOfMonth + ";";
+                    if (strFreq == "YEARLY")
+                        strRrule = strRrule + "BYMONTH=" + oRec.MonthOfYear + ";";
+                    if (oRec.RecurrenceType == Outlook.OlRecurrenceType.olRecursMonthNth || oRec.RecurrenceType == Outlook.OlRecurrenceType.olRecursYearNth)
+                        strRrule = strRrule + "BYSETPOS=" + (oRec.Instance == 5 ? -1 : oRec.Instance) + ";";
                     // determine day of week for event
                     strDay = "";
                     if ((oRec.DayOfWeekMask & Outlook.OlDaysOfWeek.olMonday) == Outlook.OlDaysOfWeek.olMonday)
@@ -698,10 +734,11 @@ namespace OFSbasic
                             strDay = strDay + ",SU";
                         }
                     }
-                    // BYDAY comes last in the rule with no trailing ";". LoadRecurrenceData allows
-                    // for this when it reads BYDAY.
-                    strRrule = strRrule + "BYDAY=" + strDay;
-                    strRrule = strRrule + "\r\n";
+                    // BYDAY, where the pattern names days, comes last in the rule, which ends
+                    // with no ";". LoadRecurrenceData allows for this when it reads each part.
+                    if (strDay != "")
+                        strRrule = strRrule + "BYDAY=" + strDay;
+                    strRrule = strRrule.TrimEnd(';') + "\r\n";
 
                     // default vtimezone info ************************************
                     strVTimezone = "BEGIN:VTIMEZONE\r\n";      
@@ -714,17 +751,17 @@ namespace OFSbasic
                     System.DateTime dtLST = ((Outlook._AppointmentItem)oItem).Start;
                     System.DateTime dtUTC = ((Outlook._AppointmentItem)oItem).StartUTC;
                     // The local start minus the UTC start is the item's UTC offset at the start.
-                    // For example, 09:00 local and 14:00 UTC give -5 hours.
+                    // For example, 09:00 local and 14:00 UTC give -5 hours. The hours carry the
+                    // sign and the minutes are kept apart: +5:30 gives 5 and 30, -3:30 gives -3
+                    // and 30.
                     System.TimeSpan tspan = dtLST - dtUTC;
-                    // Convert.ToInt32 rounds to the nearest whole hour, and the minutes are always
-                    // set to 0. An offset of +5:30 is written as whole hours only.
-                    lDiffHours = Convert.ToInt32(tspan.TotalHours);
-                    lDiffMins = 0;
+                    lDiffHours = tspan.Hours;
+                    lDiffMins = Math.Abs(tspan.Minutes);
                     System.DateTime dtLST1 = ((Outlook._AppointmentItem)oItem).End;
                     System.DateTime dtUTC1 = ((Outlook._AppointmentItem)oItem).EndUTC;
                     System.TimeSpan tspan1 = dtLST1 - dtUTC1;
-                    lDiffStdHours = Convert.ToInt32(tspan1.TotalHours);
-                    lDiffStdMins = 0;
+                    lDiffStdHours = tspan1.Hours;
+                    lDiffStdMins = Math.Abs(tspan1.Minutes);
                     // IsDaylightSavingTime is checked against the machine's own time zone, not the
                     // item's. lDiffHours ends as the standard offset and lDiffStdHours as the
                     // daylight one: in summer the measured offset is the daylight one, so the
@@ -743,28 +780,31 @@ namespace OFSbasic
 
                     
 
-                    // offset
-                    strDayLightOffSetFrom = "TZOFFSETFROM:" + lDiffHours.ToString("00") + lDiffMins.ToString("00") + "\r\n";
-                    strDayLightOffSetTo = "TZOFFSETTO:" + lDiffStdHours.ToString("00") + lDiffStdMins.ToString("00") + "\r\n";
+                    // offset, signed as +hhmm or -hhmm
+                    strDayLightOffSetFrom = "TZOFFSETFROM:" + lDiffHours.ToString("+00;-00") + lDiffMins.ToString("00") + "\r\n";
+                    strDayLightOffSetTo = "TZOFFSETTO:" + lDiffStdHours.ToString("+00;-00") + lDiffStdMins.ToString("00") + "\r\n";
                     // name
                     strDayLightName = "TZNAME:" + ConvertStdTimeZoneToSavingShortDesc(((Outlook._TimeZone)((Outlook._AppointmentItem)oItem).EndTimeZone).ID) + "\r\n";
-                    // The DST transition dates below are fixed to the second Sunday in March and
-                    // the first Sunday in November, whatever time zone the item uses.
+                    // The DST transitions are the machine's own in the year of the start, like
+                    // the offsets above. A zone without them keeps the second Sunday in March and
+                    // the first Sunday in November.
                     strDayLightStart = "DTSTART:" + "19700308T020000" + "\r\n";
 
                     // rrule
                     strDayLightRrule = "RRULE:FREQ=YEARLY;BYMONTH=3;BYDAY=2SU\r\n";
+                    fnGetTransition(dtLST.Year, true, ref strDayLightStart, ref strDayLightRrule);
                     strDayLightEnd = "END:DAYLIGHT\r\n";
 
                     // standard info ************************************
                     strBeginStandard = "BEGIN:STANDARD\r\n";
                     // The standard block swaps the two daylight offsets, so FROM and TO mirror the
                     // daylight block.
-                    strStandardOffSetFrom = "TZOFFSETFROM:" + lDiffStdHours.ToString("00") + lDiffMins.ToString("00") + "\r\n";
-                    strStandardOffSetTo = "TZOFFSETTO:" + lDiffHours.ToString("00") + lDiffStdMins.ToString("00") + "\r\n";
+                    strStandardOffSetFrom = "TZOFFSETFROM:" + lDiffStdHours.ToString("+00;-00") + lDiffMins.ToString("00") + "\r\n";
+                    strStandardOffSetTo = "TZOFFSETTO:" + lDiffHours.ToString("+00;-00") + lDiffStdMins.ToString("00") + "\r\n";
                     strStandardName = "TZNAME:" + ConvertTimeZoneToShortDesc(((Outlook._TimeZone)((Outlook._AppointmentItem)oItem).EndTimeZone).ID) + "\r\n";
                     strStandardStart = "DTSTART:" + "19701101T020000" + "\r\n";
                     strStandardRrule = "RRULE:FREQ=YEARLY;BYMONTH=11;BYDAY=1SU\r\n";
+                    fnGetTransition(dtLST.Year, false, ref strStandardStart, ref strStandardRrule);
                     strStandardEnd = "END:STANDARD\r\n";
                     strEndVTimeZone = "END:VTIMEZONE\r\n";
 
@@ -800,6 +840,31 @@ namespace OFSbasic
                 }
             }
             return strFull;
+        }
+
+        /// <summary>
+        /// Finds the machine's change of UTC offset in iYear that begins daylight saving time
+        /// (bDaylight) or ends it, and sets the DTSTART line (the local time before the change)
+        /// and the yearly RRULE line (its weekday as the Nth, or the last, of its month) of that
+        /// VTIMEZONE block. Without such a change both lines stay as they are.
+        /// </summary>
+        private static void fnGetTransition(int iYear, bool bDaylight, ref string sStart, ref string sRrule)
+        {
+            System.DateTime dtUTC = new System.DateTime(iYear, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            System.TimeSpan tsBefore = TimeZoneInfo.Local.GetUtcOffset(dtUTC);
+            for (; dtUTC.Year == iYear; dtUTC = dtUTC.AddMinutes(30))
+            {
+                System.TimeSpan tsAfter = TimeZoneInfo.Local.GetUtcOffset(dtUTC);
+                if (tsAfter != tsBefore && (tsAfter > tsBefore) == bDaylight)
+                {
+                    System.DateTime dtLocal = dtUTC + tsBefore;
+                    string sWeek = dtLocal.Day + 7 > System.DateTime.DaysInMonth(dtLocal.Year, dtLocal.Month) ? "-1" : ((dtLocal.Day + 6) / 7).ToString();
+                    sStart = "DTSTART:" + dtLocal.ToString("yyyyMMdd") + "T" + dtLocal.ToString("HHmmss") + "\r\n";
+                    sRrule = "RRULE:FREQ=YEARLY;BYMONTH=" + dtLocal.Month + ";BYDAY=" + sWeek + dtLocal.DayOfWeek.ToString().Substring(0, 2).ToUpperInvariant() + "\r\n";
+                    return;
+                }
+                tsBefore = tsAfter;
+            }
         }
 
         /// <summary>

@@ -879,6 +879,10 @@ namespace OFSbasic
             if (RegInfo.iCancelSync != 0)
                 return result;
 
+            // B holding more attachments than A is a difference too; the loop below walks only A's.
+            if (oItemB.Attachments.Count > oItemA.Attachments.Count)
+                return true;
+
             // Outlook collections are 1-based, so indexes run from 1 to Count inclusive. With
             // Count = 3 the loop visits 1, 2 and 3. The bound reads oItemA.Attachments.Count on
             // every pass, which is another call into Outlook each time.

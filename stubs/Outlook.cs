@@ -497,10 +497,15 @@ namespace Microsoft.Office.Interop.Outlook
         {
             RecurrenceType = OlRecurrenceType.olRecursWeekly;
             PatternEndDate = new DateTime(4500, 12, 31);
+            Interval = 1;
         }
 
         public OlRecurrenceType RecurrenceType { get; set; }
         public OlDaysOfWeek DayOfWeekMask { get; set; }
+        public int Interval { get; set; }
+        public int DayOfMonth { get; set; }
+        public int MonthOfYear { get; set; }
+        public int Instance { get; set; }
         public DateTime PatternStartDate { get; set; }
         public DateTime PatternEndDate { get; set; }
         public DateTime StartTime { get; set; }

@@ -36,6 +36,37 @@ namespace OFSbasic.Tests
         }
 
         [Fact]
+        public void CalendarCopiesKeepTheirSeriesSchedule()
+        {
+            using (OutlookHost oHost = new OutlookHost())
+            {
+                oHost.oAddIn.iValid = 2;
+                oHost.fnShare(0, "Calendar", "Global To Local Only", oHost.oGlobal["Calendar"], oHost.oLocal["Calendar"]);
+                // Every other month on the second Tuesday.
+                Outlook.AppointmentItem oGlobal = OutlookHost.fnAppointment(oHost.oGlobal["Calendar"], "Board", 1, "Room 1");
+                Outlook.RecurrencePattern oPattern = oGlobal.GetRecurrencePattern();
+                oPattern.RecurrenceType = Outlook.OlRecurrenceType.olRecursMonthNth;
+                oPattern.DayOfWeekMask = Outlook.OlDaysOfWeek.olTuesday;
+                oPattern.Instance = 2;
+                oPattern.Interval = 2;
+                oPattern.StartTime = oGlobal.Start;
+                oPattern.EndTime = oGlobal.End;
+                oGlobal.Save();
+                oHost.fnClick("Sync Now");
+                Outlook.RecurrencePattern oCopy = Assert.Single(OutlookHost.fnItems<Outlook.AppointmentItem>(oHost.oLocal["Calendar"])).GetRecurrencePattern();
+                Assert.Equal(Outlook.OlRecurrenceType.olRecursMonthNth, oCopy.RecurrenceType);
+                Assert.Equal(2, oCopy.Instance);
+                Assert.Equal(2, oCopy.Interval);
+
+                // A change of the interval alone reaches the copy.
+                oGlobal.GetRecurrencePattern().Interval = 3;
+                oGlobal.Save();
+                oHost.fnClick("Sync Now");
+                Assert.Equal(3, Assert.Single(OutlookHost.fnItems<Outlook.AppointmentItem>(oHost.oLocal["Calendar"])).GetRecurrencePattern().Interval);
+            }
+        }
+
+        [Fact]
         public void CalendarLocalToGlobalCopiesAndFollowsChanges()
         {
             using (OutlookHost oHost = new OutlookHost())
@@ -97,6 +128,14 @@ namespace OFSbasic.Tests
                 Assert.Equal("Chief Buyer", OutlookHost.fnItems<Outlook.ContactItem>(oHost.oGlobal["Contacts"]).Single(c => c.FileAs == "Roe, Bob").JobTitle);
                 Assert.Equal(2, OutlookHost.fnItems<object>(oHost.oGlobal["Contacts"]).Length);
                 Assert.Equal(2, OutlookHost.fnItems<object>(oHost.oLocal["Contacts"]).Length);
+
+                // An attachment added to the newer side alone is a difference.
+                string sFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "card.txt");
+                System.IO.File.WriteAllText(sFile, "Ann");
+                oGlobal.Attachments.Add(sFile, Outlook.OlAttachmentType.olByValue, Type.Missing, "card.txt");
+                oGlobal.Save();
+                oHost.fnClick("Sync Now");
+                Assert.Equal("card.txt", OutlookHost.fnItems<Outlook.ContactItem>(oHost.oLocal["Contacts"]).Single(c => c.FileAs == "Doe, Ann").Attachments[1].FileName);
             }
         }
 
