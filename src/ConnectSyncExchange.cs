@@ -40,7 +40,7 @@ namespace OFSbasic
             Microsoft.Office.Interop.Outlook.UserProperty oUserP;
             string sOerigEntryId = "";
 
-            Microsoft.Office.Interop.Outlook.NameSpace oNameSpace = _Application.Session as Microsoft.Office.Interop.Outlook.NameSpace;
+            Microsoft.Office.Interop.Outlook.NameSpace oNameSpace = _Application.Session;
             // Neither lookup is guarded; a missing folder throws to the caller before anything is
             // deleted.
             Microsoft.Office.Interop.Outlook.Folder oGFolder = oNameSpace.GetFolderFromID(RegInfo.misShares[iShareNo].sGFolderId, RegInfo.misShares[iShareNo].sGStoreId) as Microsoft.Office.Interop.Outlook.Folder;
@@ -424,7 +424,7 @@ namespace OFSbasic
                     return;
                 }
                 if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("Start of SyncExchGlobalToLocalCalendar"); }
-                Microsoft.Office.Interop.Outlook.NameSpace oNameSpace = _Application.Session as Microsoft.Office.Interop.Outlook.NameSpace;
+                Microsoft.Office.Interop.Outlook.NameSpace oNameSpace = _Application.Session;
                 Microsoft.Office.Interop.Outlook.Folder oGFolder = oNameSpace.GetFolderFromID(RegInfo.misShares[iShareNo].sGFolderId, RegInfo.misShares[iShareNo].sGStoreId) as Microsoft.Office.Interop.Outlook.Folder;
                 Microsoft.Office.Interop.Outlook.Folder oLFolder = oNameSpace.GetFolderFromID(RegInfo.misShares[iShareNo].sLFolderId, RegInfo.misShares[iShareNo].sLStoreId) as Microsoft.Office.Interop.Outlook.Folder;
                 double dDays = (System.Convert.ToDouble(RegInfo.misShares[iShareNo].sDays));
@@ -614,7 +614,7 @@ namespace OFSbasic
                     return;
                 }
                 if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("Start of SyncExchLocalToGlobalCalendar"); }
-                Microsoft.Office.Interop.Outlook.NameSpace oNameSpace = _Application.Session as Microsoft.Office.Interop.Outlook.NameSpace;
+                Microsoft.Office.Interop.Outlook.NameSpace oNameSpace = _Application.Session;
                 Microsoft.Office.Interop.Outlook.Folder oGFolder = oNameSpace.GetFolderFromID(RegInfo.misShares[iShareNo].sGFolderId, RegInfo.misShares[iShareNo].sGStoreId) as Microsoft.Office.Interop.Outlook.Folder;
                 Microsoft.Office.Interop.Outlook.Folder oLFolder = oNameSpace.GetFolderFromID(RegInfo.misShares[iShareNo].sLFolderId, RegInfo.misShares[iShareNo].sLStoreId) as Microsoft.Office.Interop.Outlook.Folder;
                 double dDays = (System.Convert.ToDouble(RegInfo.misShares[iShareNo].sDays));
@@ -739,7 +739,7 @@ namespace OFSbasic
                     return;
                 }
                 if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("Start of SyncExchGlobalToLocalContacts"); }
-                Microsoft.Office.Interop.Outlook.NameSpace oNameSpace = _Application.Session as Microsoft.Office.Interop.Outlook.NameSpace;
+                Microsoft.Office.Interop.Outlook.NameSpace oNameSpace = _Application.Session;
                 Microsoft.Office.Interop.Outlook.Folder oGFolder = oNameSpace.GetFolderFromID(RegInfo.misShares[iShareNo].sGFolderId, RegInfo.misShares[iShareNo].sGStoreId) as Microsoft.Office.Interop.Outlook.Folder;
                 Microsoft.Office.Interop.Outlook.Folder oLFolder = oNameSpace.GetFolderFromID(RegInfo.misShares[iShareNo].sLFolderId, RegInfo.misShares[iShareNo].sLStoreId) as Microsoft.Office.Interop.Outlook.Folder;
                 Int32 iCntRtn = 0;
@@ -834,7 +834,7 @@ namespace OFSbasic
                     return;
                 }
                 if (RegInfo.iPromptErrors == 1) { RegInfo.fnWriteMessageToLogFile("Start of SyncExchLocalToGlobalContacts"); }
-                Microsoft.Office.Interop.Outlook.NameSpace oNameSpace = _Application.Session as Microsoft.Office.Interop.Outlook.NameSpace;
+                Microsoft.Office.Interop.Outlook.NameSpace oNameSpace = _Application.Session;
                 Microsoft.Office.Interop.Outlook.Folder oGFolder = oNameSpace.GetFolderFromID(RegInfo.misShares[iShareNo].sGFolderId, RegInfo.misShares[iShareNo].sGStoreId) as Microsoft.Office.Interop.Outlook.Folder;
                 Microsoft.Office.Interop.Outlook.Folder oLFolder = oNameSpace.GetFolderFromID(RegInfo.misShares[iShareNo].sLFolderId, RegInfo.misShares[iShareNo].sLStoreId) as Microsoft.Office.Interop.Outlook.Folder;
                 Int32 iCntRtn = 0;

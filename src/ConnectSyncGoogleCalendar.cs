@@ -37,7 +37,7 @@ namespace OFSbasic
 		    	EventQuery uQuery = new EventQuery();
 		    	CalendarService uService = new CalendarService("misOFS");
 
-				if ( RegInfo.iPromptErrors == (int)1 )
+				if ( RegInfo.iPromptErrors == 1 )
 					RegInfo.fnWriteMessageToLogFile( "Using Google Uri [" + RegInfo.misShares[iShareNo].sGFolder + "]" );
 
 				uService.setUserCredentials( RegInfo.misShares[iShareNo].sGoogleUser , RegInfo.misShares[iShareNo].sGooglePswd );
@@ -102,9 +102,9 @@ namespace OFSbasic
                             continue;
 
                         // Skip the number of syncs first processed to allow program to process console messages helping program respond
-                        if (iReset >= (int)RegInfo.misShares[iShareNo].iLastSyncNo)
+                        if (iReset >= RegInfo.misShares[iShareNo].iLastSyncNo)
                         {
-							if ( iSyncCnt >= (int)3 )
+							if ( iSyncCnt >= 3 )
 								break;
 
                             if (RegInfo.iPromptErrors == 1)
@@ -226,7 +226,7 @@ namespace OFSbasic
 		    	EventQuery uQuery = new EventQuery();
 		    	CalendarService uService = new CalendarService("misOFS");
 
-				if ( RegInfo.iPromptErrors == (int)1 )
+				if ( RegInfo.iPromptErrors == 1 )
 					RegInfo.fnWriteMessageToLogFile( "Using Google Uri [" + RegInfo.misShares[iShareNo].sGFolder + "]" );
 
 				uService.setUserCredentials( RegInfo.misShares[iShareNo].sGoogleUser , RegInfo.misShares[iShareNo].sGooglePswd );
@@ -300,9 +300,9 @@ namespace OFSbasic
                     }
 
                     // Skip the number of syncs first processed to allow program to process messages helping program respond
-                    if (iReset >= (int)RegInfo.misShares[iShareNo].iLastGSyncNo)
+                    if (iReset >= RegInfo.misShares[iShareNo].iLastGSyncNo)
                     {
-						if ( iSyncCnt >= (int)3 )
+						if ( iSyncCnt >= 3 )
 							break;
                         // An item without OrigEntryId has never been pushed, so the else branch
                         // adds it remotely. The add call writes the property.

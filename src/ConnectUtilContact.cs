@@ -898,11 +898,10 @@ namespace OFSbasic
                     break;
                 }
 
-                // The Attachments indexer takes an object, so the index is boxed. Both items are
-                // read at the same position, which means attachments are matched by order, not by
-                // name.
-                Outlook.Attachment attA = ((Outlook._ContactItem)oItemA).Attachments[(object)(i)];
-                Outlook.Attachment attB = ((Outlook._ContactItem)oItemB).Attachments[(object)(i)];
+                // Both items are read at the same position, which means attachments are matched by
+                // order, not by name.
+                Outlook.Attachment attA = oItemA.Attachments[i];
+                Outlook.Attachment attB = oItemB.Attachments[i];
 
                 // Only FileName is read; the attachment contents are not opened. The same names in
                 // a different order count as a difference, because position i in A is compared

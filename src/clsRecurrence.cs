@@ -614,12 +614,12 @@ namespace OFSbasic
 
             try
             {
-                Outlook.RecurrencePattern oRec = (Outlook.RecurrencePattern)oItem.GetRecurrencePattern();
+                Outlook.RecurrencePattern oRec = oItem.GetRecurrencePattern();
                 if (oRec != null)
                 {
                     // dates off recurring appointment
-                    strDtStart = "DTSTART;TZID=" + ((Outlook._TimeZone)((Outlook._AppointmentItem)oItem).StartTimeZone).ID + ":" + ((Outlook._AppointmentItem)oItem).Start.ToString("yyyyMMdd") + "T" + ((Outlook._AppointmentItem)oItem).Start.ToString("HHmmss") + "\r\n";
-                    strDtEnd = "DTEND;TZID=" + ((Outlook._TimeZone)((Outlook._AppointmentItem)oItem).EndTimeZone).ID + ":" + ((Outlook._AppointmentItem)oItem).End.ToString("yyyyMMdd") + "T" + ((Outlook._AppointmentItem)oItem).End.ToString("HHmmss") + "\r\n";
+                    strDtStart = "DTSTART;TZID=" + oItem.StartTimeZone.ID + ":" + oItem.Start.ToString("yyyyMMdd") + "T" + oItem.Start.ToString("HHmmss") + "\r\n";
+                    strDtEnd = "DTEND;TZID=" + oItem.EndTimeZone.ID + ":" + oItem.End.ToString("yyyyMMdd") + "T" + oItem.End.ToString("HHmmss") + "\r\n";
                     
                     // frequency 
                     switch (oRec.RecurrenceType)
@@ -649,7 +649,7 @@ namespace OFSbasic
                     strRrule = strRrule + "WKST=SU;";
                     // UNTIL is the start of the last occurrence, on PatternEndDate at the item's
                     // start time, in UTC as its "Z" says.
-                    System.DateTime dtUntilUTC = oRec.PatternEndDate.Date.Add(((Outlook._AppointmentItem)oItem).Start.TimeOfDay).ToUniversalTime();
+                    System.DateTime dtUntilUTC = oRec.PatternEndDate.Date.Add(oItem.Start.TimeOfDay).ToUniversalTime();
                     strRrule = strRrule + "UNTIL=" + dtUntilUTC.ToString("yyyyMMdd") + "T" + dtUntilUTC.ToString("HHmmss") + "Z;";
                     // Every Nth day, week or month (a yearly pattern keeps every year), and which
                     // day is meant: the fixed day of the month, the month of a yearly series, and
@@ -742,14 +742,14 @@ namespace OFSbasic
 
                     // default vtimezone info ************************************
                     strVTimezone = "BEGIN:VTIMEZONE\r\n";      
-                    strTzId = "TZID:" + ((Outlook._TimeZone)((Outlook._AppointmentItem)oItem).StartTimeZone).ID + "\r\n";
-                    strTzId2 = "X-LIC-LOCATION:" + ((Outlook._TimeZone)((Outlook._AppointmentItem)oItem).StartTimeZone).ID + "\r\n";
+                    strTzId = "TZID:" + oItem.StartTimeZone.ID + "\r\n";
+                    strTzId2 = "X-LIC-LOCATION:" + oItem.StartTimeZone.ID + "\r\n";
 
 
                     // daylight info ************************************
                     strBeginDayLight = "BEGIN:DAYLIGHT\r\n";
-                    System.DateTime dtLST = ((Outlook._AppointmentItem)oItem).Start;
-                    System.DateTime dtUTC = ((Outlook._AppointmentItem)oItem).StartUTC;
+                    System.DateTime dtLST = oItem.Start;
+                    System.DateTime dtUTC = oItem.StartUTC;
                     // The local start minus the UTC start is the item's UTC offset at the start.
                     // For example, 09:00 local and 14:00 UTC give -5 hours. The hours carry the
                     // sign and the minutes are kept apart: +5:30 gives 5 and 30, -3:30 gives -3
@@ -757,8 +757,8 @@ namespace OFSbasic
                     System.TimeSpan tspan = dtLST - dtUTC;
                     lDiffHours = tspan.Hours;
                     lDiffMins = Math.Abs(tspan.Minutes);
-                    System.DateTime dtLST1 = ((Outlook._AppointmentItem)oItem).End;
-                    System.DateTime dtUTC1 = ((Outlook._AppointmentItem)oItem).EndUTC;
+                    System.DateTime dtLST1 = oItem.End;
+                    System.DateTime dtUTC1 = oItem.EndUTC;
                     System.TimeSpan tspan1 = dtLST1 - dtUTC1;
                     lDiffStdHours = tspan1.Hours;
                     lDiffStdMins = Math.Abs(tspan1.Minutes);
@@ -767,7 +767,7 @@ namespace OFSbasic
                     // daylight one: in summer the measured offset is the daylight one, so the
                     // standard offset is an hour less; in winter the daylight offset is an hour
                     // more. US Eastern gives -5 and -4 in either season.
-                    if (((Outlook._AppointmentItem)oItem).Start.IsDaylightSavingTime() == true)
+                    if (oItem.Start.IsDaylightSavingTime() == true)
                     {
                         lDiffHours = lDiffHours - 1;
 
@@ -784,7 +784,7 @@ namespace OFSbasic
                     strDayLightOffSetFrom = "TZOFFSETFROM:" + lDiffHours.ToString("+00;-00") + lDiffMins.ToString("00") + "\r\n";
                     strDayLightOffSetTo = "TZOFFSETTO:" + lDiffStdHours.ToString("+00;-00") + lDiffStdMins.ToString("00") + "\r\n";
                     // name
-                    strDayLightName = "TZNAME:" + ConvertStdTimeZoneToSavingShortDesc(((Outlook._TimeZone)((Outlook._AppointmentItem)oItem).EndTimeZone).ID) + "\r\n";
+                    strDayLightName = "TZNAME:" + ConvertStdTimeZoneToSavingShortDesc(oItem.EndTimeZone.ID) + "\r\n";
                     // The DST transitions are the machine's own in the year of the start, like
                     // the offsets above. A zone without them keeps the second Sunday in March and
                     // the first Sunday in November.
@@ -801,7 +801,7 @@ namespace OFSbasic
                     // daylight block.
                     strStandardOffSetFrom = "TZOFFSETFROM:" + lDiffStdHours.ToString("+00;-00") + lDiffMins.ToString("00") + "\r\n";
                     strStandardOffSetTo = "TZOFFSETTO:" + lDiffHours.ToString("+00;-00") + lDiffStdMins.ToString("00") + "\r\n";
-                    strStandardName = "TZNAME:" + ConvertTimeZoneToShortDesc(((Outlook._TimeZone)((Outlook._AppointmentItem)oItem).EndTimeZone).ID) + "\r\n";
+                    strStandardName = "TZNAME:" + ConvertTimeZoneToShortDesc(oItem.EndTimeZone.ID) + "\r\n";
                     strStandardStart = "DTSTART:" + "19701101T020000" + "\r\n";
                     strStandardRrule = "RRULE:FREQ=YEARLY;BYMONTH=11;BYDAY=1SU\r\n";
                     fnGetTransition(dtLST.Year, false, ref strStandardStart, ref strStandardRrule);

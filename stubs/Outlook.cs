@@ -390,27 +390,12 @@ namespace Microsoft.Office.Interop.Outlook
         }
     }
 
-    public interface _TimeZone
-    {
-        string ID { get; }
-    }
-
-    public class TimeZone : _TimeZone
+    public class TimeZone
     {
         public string ID { get { return TimeZoneInfo.Local.Id; } }
     }
 
-    public interface _AppointmentItem
-    {
-        DateTime Start { get; set; }
-        DateTime End { get; set; }
-        DateTime StartUTC { get; }
-        DateTime EndUTC { get; }
-        TimeZone StartTimeZone { get; }
-        TimeZone EndTimeZone { get; }
-    }
-
-    public class AppointmentItem : ItemBase, _AppointmentItem
+    public class AppointmentItem : ItemBase
     {
         private DateTime dtStart;
         private DateTime dtEnd;
@@ -514,12 +499,7 @@ namespace Microsoft.Office.Interop.Outlook
         internal RecurrencePattern fnClone() { return (RecurrencePattern)MemberwiseClone(); }
     }
 
-    public interface _ContactItem
-    {
-        Attachments Attachments { get; }
-    }
-
-    public class ContactItem : ItemBase, _ContactItem
+    public class ContactItem : ItemBase
     {
         public string Account { get; set; }
         public DateTime Anniversary { get; set; }
