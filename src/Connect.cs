@@ -26,7 +26,7 @@ namespace OFSbasic
 		private object _AddInInstance;
 
 		private Office.CommandBars oCommandBars;
-		private Office.CommandBar oTmpCommandBar;
+		private Office.CommandBar oOFSCommandBar;
 		private Office.CommandBarButton oCBButton1; 
 		private Office.CommandBarButton oCBButton2;
 		private Office.CommandBarButton oCBButton3;
@@ -178,14 +178,14 @@ namespace OFSbasic
 
 				// the OFS toolbar
 				oCommandBars = _Explorer.CommandBars;
-				oTmpCommandBar = oCommandBars.Add("OFS", Office.MsoBarPosition.msoBarTop, false, true);
-				oCBButton1 = fnAddButton(oTmpCommandBar, "Sync Now");
+				oOFSCommandBar = oCommandBars.Add("OFS", Office.MsoBarPosition.msoBarTop, false, true);
+				oCBButton1 = fnAddButton(oOFSCommandBar, "Sync Now");
 				oCBButton1.Click += new Office._CommandBarButtonEvents_ClickEventHandler(SyncNow_Click);
-				oCBButton2 = fnAddButton(oTmpCommandBar, "Sync Delete");
+				oCBButton2 = fnAddButton(oOFSCommandBar, "Sync Delete");
 				oCBButton2.Click += new Office._CommandBarButtonEvents_ClickEventHandler(SyncDelete_Click);
-				oCBButton3 = fnAddButton(oTmpCommandBar, "Cancel");
+				oCBButton3 = fnAddButton(oOFSCommandBar, "Cancel");
 				oCBButton3.Click += new Office._CommandBarButtonEvents_ClickEventHandler(SyncCancel_Click);
-				oTmpCommandBar.Visible = true;
+				oOFSCommandBar.Visible = true;
 				this.bHasToolbar = true;
 
 				// the OFS Properties button on the Standard toolbar
@@ -963,10 +963,10 @@ namespace OFSbasic
 				{
 					try
 					{
-						if (oTmpCommandBar != null)
+						if (oOFSCommandBar != null)
 						{
-							oTmpCommandBar.Visible = false;
-							oTmpCommandBar.Delete();
+							oOFSCommandBar.Visible = false;
+							oOFSCommandBar.Delete();
 						}
 					}
 					catch (System.Exception e)

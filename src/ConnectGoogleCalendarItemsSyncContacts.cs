@@ -92,16 +92,16 @@ namespace OFSbasic
                 {
                     clsRecurrence oRecurGC = new clsRecurrence();
                     oRecurGC.Clear();
-                    string strDataX = oRecurGC.BuildGoogleRecurData(oItemB);
+                    string sRecur = oRecurGC.BuildGoogleRecurData(oItemB);
 
                     if (oItemA.Recurrence != null)
                     {
-                        oItemA.Recurrence.Value = strDataX;
+                        oItemA.Recurrence.Value = sRecur;
                     }
                     else
                     {
                         Recurrence oRecur = new Recurrence();
-                        oRecur.Value = strDataX;
+                        oRecur.Value = sRecur;
                         oItemA.Recurrence = oRecur;
                     }
 
@@ -415,7 +415,7 @@ namespace OFSbasic
         /// </summary>
         private Outlook.OlDaysOfWeek fnGetDayOfWeekMask(string sDays)
         {
-            Outlook.OlDaysOfWeek iValueX = 0;
+            Outlook.OlDaysOfWeek iDayMask = 0;
 
             string sToken = "";
             string sVal = "";
@@ -442,25 +442,25 @@ namespace OFSbasic
                     switch (sVal)
                     {
                         case "MO":
-                            iValueX |= Outlook.OlDaysOfWeek.olMonday;
+                            iDayMask |= Outlook.OlDaysOfWeek.olMonday;
                             break;
                         case "TU":
-                            iValueX |= Outlook.OlDaysOfWeek.olTuesday;
+                            iDayMask |= Outlook.OlDaysOfWeek.olTuesday;
                             break;
                         case "WE":
-                            iValueX |= Outlook.OlDaysOfWeek.olWednesday;
+                            iDayMask |= Outlook.OlDaysOfWeek.olWednesday;
                             break;
                         case "TH":
-                            iValueX |= Outlook.OlDaysOfWeek.olThursday;
+                            iDayMask |= Outlook.OlDaysOfWeek.olThursday;
                             break;
                         case "FR":
-                            iValueX |= Outlook.OlDaysOfWeek.olFriday;
+                            iDayMask |= Outlook.OlDaysOfWeek.olFriday;
                             break;
                         case "SA":
-                            iValueX |= Outlook.OlDaysOfWeek.olSaturday;
+                            iDayMask |= Outlook.OlDaysOfWeek.olSaturday;
                             break;
                         case "SU":
-                            iValueX |= Outlook.OlDaysOfWeek.olSunday;
+                            iDayMask |= Outlook.OlDaysOfWeek.olSunday;
                             break;
                     }
 
@@ -473,7 +473,7 @@ namespace OFSbasic
                 }
             }
 
-            return iValueX;
+            return iDayMask;
         }
         /// <summary>
         /// One bounded pass that brings Google contacts into the share's Outlook folder. New
@@ -508,8 +508,8 @@ namespace OFSbasic
 
                 Outlook.Folder oFolder = _Application.Session.GetFolderFromID(RegInfo.misShares[iShareNo].sLFolderId, RegInfo.misShares[iShareNo].sLStoreId) as Outlook.Folder;
 
-                double oDaysX = Convert.ToDouble(RegInfo.misShares[iShareNo].sDays);
-                int iCountX = 0;
+                double dDays = Convert.ToDouble(RegInfo.misShares[iShareNo].sDays);
+                int iCntSkip = 0;
 
                 int iHitCount = 0;
                 GContact.ContactsFeed oFeed = oService.Query(oQuery);
@@ -530,7 +530,7 @@ namespace OFSbasic
                             // run stopped. Entries before it are counted but skipped, and at most
                             // three entries are handled per call. For example, with iLastSyncNo =
                             // 6, entries 6, 7 and 8 are handled and the stored value becomes 9.
-                            if (iCountX >= RegInfo.misShares[iShareNo].iLastSyncNo)
+                            if (iCntSkip >= RegInfo.misShares[iShareNo].iLastSyncNo)
                             {
                                 if (iHitCount >= 3)
                                 {
@@ -540,9 +540,9 @@ namespace OFSbasic
                                 // A local contact counts as the copy of a Google entry when its
                                 // OrigEntryId user property equals the entry's SelfUri. That value
                                 // is written when the item is created.
-                                Outlook.ContactItem oFoundItemX = oFolder.Items.Find("[OrigEntryId] = '" + oItem.SelfUri + "'") as Outlook.ContactItem;
+                                Outlook.ContactItem oFoundItem = oFolder.Items.Find("[OrigEntryId] = '" + oItem.SelfUri + "'") as Outlook.ContactItem;
 
-                                if (oFoundItemX == null)
+                                if (oFoundItem == null)
                                 {
                                     if (RegInfo.iPromptErrors == 1)
                                     {
@@ -559,13 +559,13 @@ namespace OFSbasic
 
                                     if (RegInfo.iPromptErrors == 1)
                                     {
-                                        RegInfo.fnWriteMessageToLogFile("     Comparing LastModificationTime A [" + oItem.Updated.ToString() + "] B [" + oFoundItemX.LastModificationTime.ToString() + "]");
+                                        RegInfo.fnWriteMessageToLogFile("     Comparing LastModificationTime A [" + oItem.Updated.ToString() + "] B [" + oFoundItem.LastModificationTime.ToString() + "]");
                                     }
 
                                     // Newer wins. The Google entry overwrites the local contact
                                     // only when its Updated time is strictly later, so equal times
                                     // leave the local item as it is.
-                                    if (oItem.Updated > oFoundItemX.LastModificationTime)
+                                    if (oItem.Updated > oFoundItem.LastModificationTime)
                                     {
                                         if (RegInfo.iCancelSync != 0)
                                         {
@@ -574,9 +574,9 @@ namespace OFSbasic
                                         // The local item is rewritten only when
                                         // fnCompareGoogleContactItems returns true. A false result
                                         // is logged as no differences.
-                                        if (fnCompareGoogleContactItems(oItem, oFoundItemX))
+                                        if (fnCompareGoogleContactItems(oItem, oFoundItem))
                                         {
-                                            fnUpdLocalGoogleContactItem(oFoundItemX, oItem);
+                                            fnUpdLocalGoogleContactItem(oFoundItem, oItem);
                                         }
                                         else
                                         {
@@ -596,9 +596,9 @@ namespace OFSbasic
                                     }
                                 }
                                 iHitCount++;
-                                oFoundItemX = null;
+                                oFoundItem = null;
                             }
-                            iCountX++;
+                            iCntSkip++;
                         }
 
                         // The foreach break at the three-item limit leaves only the inner loop.
@@ -708,8 +708,8 @@ namespace OFSbasic
 
                 Outlook.Folder oFolder = _Application.Session.GetFolderFromID(RegInfo.misShares[iShareNo].sLFolderId, RegInfo.misShares[iShareNo].sLStoreId) as Outlook.Folder;
 
-                double oDaysX = Convert.ToDouble(RegInfo.misShares[iShareNo].sDays);
-                int iCountX = 0;
+                double dDays = Convert.ToDouble(RegInfo.misShares[iShareNo].sDays);
+                int iCntSkip = 0;
 
                 int iHitCount = 0;
 
@@ -725,11 +725,11 @@ namespace OFSbasic
                         break;
                     }
 
-                    // Private contacts are never sent to Google. They also do not advance iCountX,
+                    // Private contacts are never sent to Google. They also do not advance iCntSkip,
                     // so adding or removing a private contact does not shift the batch offset.
                     if (oItem.Sensitivity != Outlook.OlSensitivity.olPrivate)
                     {
-                        if (iCountX >= RegInfo.misShares[iShareNo].iLastGSyncNo)
+                        if (iCntSkip >= RegInfo.misShares[iShareNo].iLastGSyncNo)
                         {
                             if (iHitCount >= 3)
                             {
@@ -831,7 +831,7 @@ namespace OFSbasic
 
                             iHitCount++;
                         }
-                        iCountX++;
+                        iCntSkip++;
                     }
                 }
 

@@ -32,7 +32,7 @@ namespace OFSbasic
 			
 			try  // Handling Results from Called Procedure
 			{
-				// Build the Go0gle Item Contact Title & Summary
+				// Build the Google Item Contact Title & Summary
 				oItem.Title.Text   = oItemB.FileAs;
 				oItem.Summary.Text = oItemB.FileAs;
 				
@@ -354,11 +354,11 @@ namespace OFSbasic
 				// Indicate True
 				bResult = true;
 			}
-			catch( System.Exception ERRmsg )  // Catch Faults/Errors Here
+			catch( System.Exception e )  // Catch Faults/Errors Here
 			{
 				// The exception is logged and not rethrown. bResult stays false, and any fields
 				// already changed on oItem are left in memory without an Update.
-				fnWriteMessageToLogFile( "Error in fnUpdGoogleContactItem (" + ERRmsg.ToString() + ")" );
+				fnWriteMessageToLogFile( "Error in fnUpdGoogleContactItem (" + e.ToString() + ")" );
 			}
 			
 			return( bResult );
@@ -602,9 +602,9 @@ namespace OFSbasic
 					RegInfo.fnWriteMessageToLogFile ( "Failed to Create Item for Contact = [" + oItem.Title + "]" );
 				}
 			}
-			catch( System.Exception ERRmsg )  // Catch Faults/Errors Here
+			catch( System.Exception e )  // Catch Faults/Errors Here
 			{
-				fnWriteMessageToLogFile( "Error in AddLocalGoogleContactItem (" + ERRmsg.ToString() + ")" );
+				fnWriteMessageToLogFile( "Error in AddLocalGoogleContactItem (" + e.ToString() + ")" );
 			}
 
 			return ( bResult );

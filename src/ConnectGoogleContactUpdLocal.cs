@@ -17,7 +17,7 @@ namespace OFSbasic
         /// </summary>
         private bool fnUpdLocalGoogleContactItem(ContactItem oItemM, ContactEntry oItem)
         {
-            bool functionReturnValue = false;
+            bool bRetVal = false;
 
             oItemM.FileAs = oItem.Title.Text;
 
@@ -183,7 +183,7 @@ namespace OFSbasic
             if ( RegInfo.iCancelSync == 0 )
             {
                 oItemM.Save();
-                functionReturnValue = true;            
+                bRetVal = true;            
                 oItemM.Close(OlInspectorClose.olSave);            
             }
             else
@@ -191,7 +191,7 @@ namespace OFSbasic
                 oItemM.Close(OlInspectorClose.olDiscard);            
             }
             oItemM = null;
-            return functionReturnValue;
+            return bRetVal;
         }
 
         private Folder fnGetExchangeFolder(string sFolder)

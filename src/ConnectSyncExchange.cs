@@ -38,7 +38,7 @@ namespace OFSbasic
             Microsoft.Office.Interop.Outlook.ContactItem oContact1;
             Microsoft.Office.Interop.Outlook.ContactItem oContact2;
             Microsoft.Office.Interop.Outlook.UserProperty oUserP;
-            string sOerigEntryId = "";
+            string sOrigEntryId = "";
 
             Microsoft.Office.Interop.Outlook.NameSpace oNameSpace = _Application.Session;
             // Neither lookup is guarded; a missing folder throws to the caller before anything is
@@ -92,12 +92,12 @@ namespace OFSbasic
                                 // global folder, so only the item itself is deleted.
                                 if (oUserP != null)
                                 {
-                                    sOerigEntryId = oCalItem1.UserProperties["OrigEntryId"].Value.ToString();
+                                    sOrigEntryId = oCalItem1.UserProperties["OrigEntryId"].Value.ToString();
                                     try
                                     {
                                         // The stored EntryID is resolved in the global folder's
                                         // store.
-                                        oCalItem2 = (Microsoft.Office.Interop.Outlook.AppointmentItem)oNameSpace.GetItemFromID(sOerigEntryId, oGFolder.StoreID);
+                                        oCalItem2 = (Microsoft.Office.Interop.Outlook.AppointmentItem)oNameSpace.GetItemFromID(sOrigEntryId, oGFolder.StoreID);
                                     }
                                     catch (System.Exception e4)
                                     {
@@ -144,10 +144,10 @@ namespace OFSbasic
                                 oUserP = oContact1.UserProperties.Find("OrigEntryId", System.Type.Missing);
                                 if (oUserP != null)
                                 {
-                                    sOerigEntryId = oContact1.UserProperties["OrigEntryId"].Value.ToString();
+                                    sOrigEntryId = oContact1.UserProperties["OrigEntryId"].Value.ToString();
                                     try
                                     {
-                                        oContact2 = (Microsoft.Office.Interop.Outlook.ContactItem)oNameSpace.GetItemFromID(sOerigEntryId, oGFolder.StoreID);
+                                        oContact2 = (Microsoft.Office.Interop.Outlook.ContactItem)oNameSpace.GetItemFromID(sOrigEntryId, oGFolder.StoreID);
                                     }
                                     catch (System.Exception e2)
                                     {

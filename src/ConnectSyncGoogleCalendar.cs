@@ -44,29 +44,26 @@ namespace OFSbasic
 
 				uQuery.Uri = new Uri( RegInfo.misShares[iShareNo].sGFolder );
 
-                Microsoft.Office.Interop.Outlook.Folder oEZFolder;
-                System.Object oTemp;
-                oTemp = _Application.Session.GetFolderFromID(RegInfo.misShares[iShareNo].sLFolderId, RegInfo.misShares[iShareNo].sLStoreId);
                 // A folder that is not a Folder gives null here. The first use of Items then
                 // throws, and the outer catch logs it.
-                oEZFolder = oTemp as Microsoft.Office.Interop.Outlook.Folder;
+                Microsoft.Office.Interop.Outlook.Folder oLFolder = _Application.Session.GetFolderFromID(RegInfo.misShares[iShareNo].sLFolderId, RegInfo.misShares[iShareNo].sLStoreId) as Microsoft.Office.Interop.Outlook.Folder;
                 
                 // Parsed with the current culture. A null string gives 0, which leaves a window
                 // from yesterday to now. Non-numeric text throws and ends the pass through the
                 // outer catch.
-                double iDays = System.Convert.ToDouble(RegInfo.misShares[iShareNo].sDays);
+                double dDays = System.Convert.ToDouble(RegInfo.misShares[iShareNo].sDays);
 
 				int iSyncCnt = 0;
-				int iReset = 0;
+				int iCntSkip = 0;
 
 				string sRestriction = "";
                 string sRestriction2 = "";
 
                 DateTime oToday = System.DateTime.Now;
-                // Window runs from one day back to iDays ahead. For example, with sDays "30" on
+                // Window runs from one day back to dDays ahead. For example, with sDays "30" on
                 // day D, it covers D-1 to D+30.
                 DateTime oBackDate = oToday.AddDays(-1);
-                DateTime oForwardDate = oToday.AddDays(iDays);
+                DateTime oForwardDate = oToday.AddDays(dDays);
 
                 sRestriction = "[End] < '" + oForwardDate.ToShortDateString() + "'";
                 if (RegInfo.iPromptErrors == 1)
@@ -85,75 +82,75 @@ namespace OFSbasic
                 // Iterate through each feed, then entry, and print its detail.
                 while ((calFeed != null) && (calFeed.Entries.Count > 0))
                 {
-                    foreach (Google.GData.Calendar.EventEntry Enter in calFeed.Entries)
+                    foreach (Google.GData.Calendar.EventEntry oEntry in calFeed.Entries)
                     {
                         if (RegInfo.iCancelSync != 0)
                             break;
 
                         if (RegInfo.iPromptErrors == 1)
-                            RegInfo.fnWriteMessageToLogFile("Procesing Item Subject=[" + Enter.Title.Text + "] Status = [" + Enter.Status.Value + "]");
+                            RegInfo.fnWriteMessageToLogFile("Procesing Item Subject=[" + oEntry.Title.Text + "] Status = [" + oEntry.Status.Value + "]");
 
-                        // Cancelled and private entries are skipped before iReset is incremented,
+                        // Cancelled and private entries are skipped before iCntSkip is incremented,
                         // so they never count toward the saved offset.
-                        if (Enter.Status.Value == "http://schemas.google.com/g/2005#event.canceled")
+                        if (oEntry.Status.Value == "http://schemas.google.com/g/2005#event.canceled")
                             continue;
                         
-                        if (Enter.EventVisibility.Value == "http://schemas.google.com/g/2005#event.private")
+                        if (oEntry.EventVisibility.Value == "http://schemas.google.com/g/2005#event.private")
                             continue;
 
                         // Skip the number of syncs first processed to allow program to process console messages helping program respond
-                        if (iReset >= RegInfo.misShares[iShareNo].iLastSyncNo)
+                        if (iCntSkip >= RegInfo.misShares[iShareNo].iLastSyncNo)
                         {
 							if ( iSyncCnt >= 3 )
 								break;
 
                             if (RegInfo.iPromptErrors == 1)
-                                RegInfo.fnWriteMessageToLogFile("Procesing Item Subject=[" + Enter.Title.Text + "] SelfUri = [" + Enter.SelfUri + "]");
+                                RegInfo.fnWriteMessageToLogFile("Procesing Item Subject=[" + oEntry.Title.Text + "] SelfUri = [" + oEntry.SelfUri + "]");
 
                             Microsoft.Office.Interop.Outlook.AppointmentItem oItem = null;
 
                             // OrigEntryId on the local item holds the remote SelfUri, written when
                             // the item was first pushed. A match here means the entry already has
                             // a local copy.
-                            oItem = oEZFolder.Items.Find("[OrigEntryId] = '" + Enter.SelfUri + "'") as Microsoft.Office.Interop.Outlook.AppointmentItem;
+                            oItem = oLFolder.Items.Find("[OrigEntryId] = '" + oEntry.SelfUri + "'") as Microsoft.Office.Interop.Outlook.AppointmentItem;
                             if (oItem == null)
                             {
                                 if (RegInfo.iPromptErrors == 1)
                                     RegInfo.fnWriteMessageToLogFile("No Match Checking Item Summary for EntryId");
                                 // Check if Item originated from local system has been passed back before assuming new item
-                                if (Enter.Locations.Count > 1)
+                                if (oEntry.Locations.Count > 1)
                                 {
                                     String sLocalEntryId = "";
-                                    sLocalEntryId = Enter.Locations[1].ValueString;
+                                    sLocalEntryId = oEntry.Locations[1].ValueString;
                                     if (RegInfo.iPromptErrors == 1)
                                         RegInfo.fnWriteMessageToLogFile("Item Lookup by EntryID =[" + sLocalEntryId + "]");
                                     if (!string.IsNullOrEmpty(sLocalEntryId))
-                                        oItem = oEZFolder.Items.Find("[EntryID] = '" + sLocalEntryId + "'") as Microsoft.Office.Interop.Outlook.AppointmentItem;
+                                        oItem = oLFolder.Items.Find("[EntryID] = '" + sLocalEntryId + "'") as Microsoft.Office.Interop.Outlook.AppointmentItem;
                                 }
                             }
 
                             if (oItem == null)
                             {
                                 if (RegInfo.iPromptErrors == 1)
-                                    RegInfo.fnWriteMessageToLogFile("Adding Local Item Subject=[" + Enter.Title.Text + "] SelfUri = [" + Enter.SelfUri + "]");
-                                fnAddLocalGoogleCalendarItem(oEZFolder, Enter, true, false);
+                                    RegInfo.fnWriteMessageToLogFile("Adding Local Item Subject=[" + oEntry.Title.Text + "] SelfUri = [" + oEntry.SelfUri + "]");
+                                fnAddLocalGoogleCalendarItem(oLFolder, oEntry, true, false);
                             }
                             else
                             {
                                 if (RegInfo.iPromptErrors == 1)
-                                    RegInfo.fnWriteMessageToLogFile("     Match Found Subject=[" + Enter.Title.Text + "]");
+                                    RegInfo.fnWriteMessageToLogFile("     Match Found Subject=[" + oEntry.Title.Text + "]");
                                 if (RegInfo.iPromptErrors == 1)
-                                    RegInfo.fnWriteMessageToLogFile("     Comparing LastModificationTime A [" + Enter.Updated.ToString() + "] B [" + (oItem).LastModificationTime.ToString() + "]");
+                                    RegInfo.fnWriteMessageToLogFile("     Comparing LastModificationTime A [" + oEntry.Updated.ToString() + "] B [" + oItem.LastModificationTime.ToString() + "]");
                                 // The remote copy wins only when it is strictly newer. Equal times
                                 // leave the local item untouched.
-                                if (Enter.Updated > oItem.LastModificationTime)
+                                if (oEntry.Updated > oItem.LastModificationTime)
                                 {
                                     // This break leaves the loop before iSyncCnt is incremented,
                                     // so this entry is not counted in the batch.
                                     if (RegInfo.iCancelSync != 0)
                                         break;
-                                    if (fnCompareGoogleCalendarItems(Enter, oItem))
-                                        fnUpdLocalGoogleCalendarItem(oItem, Enter);
+                                    if (fnCompareGoogleCalendarItems(oEntry, oItem))
+                                        fnUpdLocalGoogleCalendarItem(oItem, oEntry);
                                     else
                                         if (RegInfo.iPromptErrors == 1)
                                             RegInfo.fnWriteMessageToLogFile("      No Differences Found!");
@@ -166,7 +163,7 @@ namespace OFSbasic
                             iSyncCnt++;
                             oItem = null;
 						}
-                        iReset++;
+                        iCntSkip++;
                     }
 
 
@@ -195,7 +192,7 @@ namespace OFSbasic
 					if (RegInfo.iPromptErrors == 1)
 						RegInfo.fnWriteMessageToLogFile("Processing Cancelled in SyncGoogleGlobalToLocalCalendar");
 
-                oEZFolder = null;
+                oLFolder = null;
 			}
 
 			catch (System.Exception err)
@@ -233,21 +230,18 @@ namespace OFSbasic
 
 				uQuery.Uri = new Uri( RegInfo.misShares[iShareNo].sGFolder );
 
-                Microsoft.Office.Interop.Outlook.Folder oEZFolder;
-                System.Object oTemp;
-                oTemp = _Application.Session.GetFolderFromID(RegInfo.misShares[iShareNo].sLFolderId, RegInfo.misShares[iShareNo].sLStoreId);
-                oEZFolder = oTemp as Microsoft.Office.Interop.Outlook.Folder;
+                Microsoft.Office.Interop.Outlook.Folder oLFolder = _Application.Session.GetFolderFromID(RegInfo.misShares[iShareNo].sLFolderId, RegInfo.misShares[iShareNo].sLStoreId) as Microsoft.Office.Interop.Outlook.Folder;
 
-                double iDays = System.Convert.ToDouble(RegInfo.misShares[iShareNo].sDays);
+                double dDays = System.Convert.ToDouble(RegInfo.misShares[iShareNo].sDays);
                 int iSyncCnt = 0;
-				int iReset = 0;
+				int iCntSkip = 0;
 
 				string sRestriction = "";
                 string sRestriction2 = "";
 
                 DateTime oToday = System.DateTime.Now;
                 DateTime oBackDate = oToday.AddDays(-1);
-                DateTime oForwardDate = oToday.AddDays(iDays);
+                DateTime oForwardDate = oToday.AddDays(dDays);
 
                 // The Or clauses keep every recurring series whatever its end date. The end of the
                 // series is checked inside the loop instead.
@@ -257,7 +251,7 @@ namespace OFSbasic
                 sRestriction2 = "[End] > '" + oBackDate.ToShortDateString() + "' Or [Recurrence] <> '(none)'";
                 if (RegInfo.iPromptErrors == 1)
                     RegInfo.fnWriteMessageToLogFile("SyncGoogleLocalToGlobalCalendar FilterB = [" + sRestriction2 + "]");
-                Microsoft.Office.Interop.Outlook.Items Filtered = oEZFolder.Items.Restrict(sRestriction);
+                Microsoft.Office.Interop.Outlook.Items Filtered = oLFolder.Items.Restrict(sRestriction);
                 // With this off, each recurring series appears once as its master item, not once
                 // per occurrence.
                 Filtered.IncludeRecurrences = false;
@@ -300,7 +294,7 @@ namespace OFSbasic
                     }
 
                     // Skip the number of syncs first processed to allow program to process messages helping program respond
-                    if (iReset >= RegInfo.misShares[iShareNo].iLastGSyncNo)
+                    if (iCntSkip >= RegInfo.misShares[iShareNo].iLastGSyncNo)
                     {
 						if ( iSyncCnt >= 3 )
 							break;
@@ -315,16 +309,16 @@ namespace OFSbasic
                             try
                             {
                                 uQuery.Uri = new Uri(sOrigEntryId);
-                                Google.GData.Calendar.EventFeed RevRecords = uService.Query(uQuery);
-                                if ((RevRecords != null) && (RevRecords.Entries.Count > 0))
-                                    oEntry = (Google.GData.Calendar.EventEntry)RevRecords.Entries[0];
+                                Google.GData.Calendar.EventFeed oFeed = uService.Query(uQuery);
+                                if ((oFeed != null) && (oFeed.Entries.Count > 0))
+                                    oEntry = (Google.GData.Calendar.EventEntry)oFeed.Entries[0];
                                 else
                                 {
                                     if (RegInfo.iPromptErrors == 1)
                                         RegInfo.fnWriteMessageToLogFile("No match for Subject[" + oItem.Subject + "] Start [" + oItem.Start.ToString() + "]");
                                     oEntry = null;
                                 }
-                                RevRecords = null;
+                                oFeed = null;
                             }
                             catch
                             {
@@ -346,7 +340,7 @@ namespace OFSbasic
                                 if (RegInfo.iPromptErrors == 1)
                                     RegInfo.fnWriteMessageToLogFile("     Match Found Subject=[" + oItem.Subject + "] Start[" + oItem.Start.ToString() + "] End[" + oItem.End.ToString() + "]");
                                 if (RegInfo.iPromptErrors == 1)
-                                    RegInfo.fnWriteMessageToLogFile("     Comparing LastModificationTime A [" + (oItem).LastModificationTime.ToString() + "] B [" + oEntry.Updated.ToString() + "]");
+                                    RegInfo.fnWriteMessageToLogFile("     Comparing LastModificationTime A [" + oItem.LastModificationTime.ToString() + "] B [" + oEntry.Updated.ToString() + "]");
                                 // The local copy wins only when it is strictly newer than the
                                 // remote update time.
                                 if (oItem.LastModificationTime > oEntry.Updated)
@@ -376,7 +370,7 @@ namespace OFSbasic
                         oUserProp = null;
                         iSyncCnt++;
                     }
-                    iReset++;
+                    iCntSkip++;
                 }
 
                 // Rebuild sync numbers;
@@ -391,7 +385,7 @@ namespace OFSbasic
 
                 Filtered = null;
                 Filtered2 = null;
-                oEZFolder = null;
+                oLFolder = null;
             }
 
 			catch (System.Exception err)

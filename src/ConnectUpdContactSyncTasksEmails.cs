@@ -30,7 +30,7 @@ namespace OFSbasic
         /// </summary>
         private Boolean fnUpdContactItem(Outlook.ContactItem oItemM, Outlook.ContactItem oItem)
         {
-            Boolean fnUpdContactItem = false;
+            Boolean bRet = false;
             Outlook.Attachment oAttachment;
             int lAttCount;
             int i;
@@ -163,7 +163,7 @@ namespace OFSbasic
             if (RegInfo.iCancelSync != 0)
             {
                 oItemM.Close(Microsoft.Office.Interop.Outlook.OlInspectorClose.olDiscard);
-                return fnUpdContactItem;
+                return bRet;
             }
             // Count is read on every pass and indexing starts at 1, as Outlook collections do.
             for (i = 1; i < (oItem.Attachments.Count + 1); i++)
@@ -196,7 +196,7 @@ namespace OFSbasic
             if (RegInfo.iCancelSync == 0)
             {
                 oItemM.Save();
-                fnUpdContactItem = true;
+                bRet = true;
                 oItemM.Close(Microsoft.Office.Interop.Outlook.OlInspectorClose.olSave);
             }
             else
@@ -207,7 +207,7 @@ namespace OFSbasic
             // On every path that reaches this point, the source item is closed with olSave,
             // whether oItemM was saved or discarded.
             oItem.Close(Microsoft.Office.Interop.Outlook.OlInspectorClose.olSave);
-            return fnUpdContactItem;
+            return bRet;
         }
 
         /// <summary>
@@ -224,13 +224,13 @@ namespace OFSbasic
                 RegInfo.iCancelSync = 0;
                 fnSyncExchCopiedItems(iShareNo, true, "SyncExchGlobalToLocalTasks");
             }
-            catch (Exception exla)
+            catch (Exception e)
             {
                 // Errors are written to the log only when iPromptErrors is exactly 1. Any other
                 // value drops them silently.
                 if (RegInfo.iPromptErrors == 1)
                 {
-                    fnWriteMessageToLogFile("Error in SyncExchGlobalToLocalTasks (" + exla.ToString() + ")");
+                    fnWriteMessageToLogFile("Error in SyncExchGlobalToLocalTasks (" + e.ToString() + ")");
                 }
             }
         }
@@ -246,11 +246,11 @@ namespace OFSbasic
                 RegInfo.iCancelSync = 0;
                 fnSyncExchCopiedItems(iShareNo, false, "SyncExchLocalToGlobalTasks");
             }
-            catch (Exception exla)
+            catch (Exception e)
             {
                 if (RegInfo.iPromptErrors == 1)
                 {
-                    fnWriteMessageToLogFile("Error in SyncExchLocalToGlobalTasks (" + exla.ToString() + ")");
+                    fnWriteMessageToLogFile("Error in SyncExchLocalToGlobalTasks (" + e.ToString() + ")");
                 }
             }
         }
@@ -265,11 +265,11 @@ namespace OFSbasic
                 RegInfo.iCancelSync = 0;
                 fnSyncExchCopiedItems(iShareNo, true, "SyncExchGlobalToLocalEmails");
             }
-            catch (Exception exla)
+            catch (Exception e)
             {
                 if (RegInfo.iPromptErrors == 1)
                 {
-                    fnWriteMessageToLogFile("Error in SyncExchGlobalToLocalEmails (" + exla.ToString() + ")");
+                    fnWriteMessageToLogFile("Error in SyncExchGlobalToLocalEmails (" + e.ToString() + ")");
                 }
             }
         }
@@ -284,11 +284,11 @@ namespace OFSbasic
                 RegInfo.iCancelSync = 0;
                 fnSyncExchCopiedItems(iShareNo, false, "SyncExchLocalToGlobalEmails");
             }
-            catch (Exception exla)
+            catch (Exception e)
             {
                 if (RegInfo.iPromptErrors == 1)
                 {
-                    fnWriteMessageToLogFile("Error in SyncExchLocalToGlobalEmails (" + exla.ToString() + ")");
+                    fnWriteMessageToLogFile("Error in SyncExchLocalToGlobalEmails (" + e.ToString() + ")");
                 }
             }
         }

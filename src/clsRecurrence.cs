@@ -70,7 +70,7 @@ namespace OFSbasic
         /// </summary>
         public bool LoadRecurrenceData(string sRecData)
         {
-            bool f = false;
+            bool bResult = false;
 
             string s = "";
             string sDtStart = "";
@@ -560,7 +560,7 @@ namespace OFSbasic
 
                 // True only when every step, including both date parses, succeeded. Fields set
                 // before a failure keep their values even when the result is false.
-                f = true;
+                bResult = true;
             }
             catch (Exception exp)
             {
@@ -572,7 +572,7 @@ namespace OFSbasic
                 }
             }
 
-            return f;
+            return bResult;
         }
 
         /// <summary>

@@ -61,13 +61,13 @@ namespace OFSbasic
                  treeView1.BeginUpdate();
                  treeView1.Nodes.Clear();
 
-                 foreach (Store currentFolder in OutlookApp.Session.Stores)
+                 foreach (Store oStore in OutlookApp.Session.Stores)
                  {
-                     if (currentFolder.ExchangeStoreType != OlExchangeStoreType.olNotExchange)
+                     if (oStore.ExchangeStoreType != OlExchangeStoreType.olNotExchange)
                      {
                          // This text is the first path segment, which fnGetFolderFromPath looks up
                          // in Session.Folders by name.
-                         RootNode = new TreeNode(currentFolder.DisplayName, 0, 0);
+                         RootNode = new TreeNode(oStore.DisplayName, 0, 0);
                          treeView1.Nodes.Add(RootNode);
                          // Only one level is listed now. Deeper levels are filled in by
                          // treeView1_BeforeExpand.
@@ -112,11 +112,11 @@ namespace OFSbasic
         public void fnWriteMessageToLogFile(string sMsg)
         {
             // FileMode.Append creates the file if it is missing.
-            FileStream f1 = new FileStream(Path.GetTempPath() + "ofslog.txt", FileMode.Append);
-            StreamWriter s1 = new StreamWriter(f1);
-            s1.WriteLine(sMsg);
-            s1.Close();
-            f1.Close();
+            FileStream oFileStream = new FileStream(Path.GetTempPath() + "ofslog.txt", FileMode.Append);
+            StreamWriter oStreamWriter = new StreamWriter(oFileStream);
+            oStreamWriter.WriteLine(sMsg);
+            oStreamWriter.Close();
+            oFileStream.Close();
         }
 
         void fnListSubFolders(TreeNode tn)
@@ -146,12 +146,12 @@ namespace OFSbasic
                 // With no subfolders, the node gets no children and so shows no expand glyph.
                 if (oSubFolders == null) { return; }
                 if (oSubFolders.Count < 1) { return; }
-                foreach (Folder SubFold in oSubFolders)
+                foreach (Folder oSubFolder in oSubFolders)
                     {
                         if (RegInfo.iPromptErrors == 1)
-                        {fnWriteMessageToLogFile("Processing SubFolder [" + SubFold.Name + "]");}
+                        {fnWriteMessageToLogFile("Processing SubFolder [" + oSubFolder.Name + "]");}
 
-                        childNode = new TreeNode(SubFold.Name, 1, 0);
+                        childNode = new TreeNode(oSubFolder.Name, 1, 0);
                         tn.Nodes.Add(childNode);
                     }
             }
@@ -193,7 +193,7 @@ namespace OFSbasic
         Folder fnGetFolderFromPath(string sFolderPath)
         {
             Folder fld;
-            string tok = "\\";
+            string sDelimiter = "\\";
             try
             {
                 // A leading "\\" is stripped, so "\\Mailbox\Inbox" and "Mailbox\Inbox" both split
@@ -203,7 +203,7 @@ namespace OFSbasic
                     sFolderPath = sFolderPath.Remove(0, 2);
                 }
 
-                string[] folders = sFolderPath.Split(tok.ToCharArray());
+                string[] folders = sFolderPath.Split(sDelimiter.ToCharArray());
 
                 //Get the reference of the main folder from the first path segment
                 fld = (OutlookApp.Session.Folders[folders[0]]) as Folder;
@@ -213,10 +213,10 @@ namespace OFSbasic
                     //Loop through the remaining folders in the path and assign it to the MAPIFolder
                     for (int fCount = 1; fCount <= folders.GetUpperBound(0); fCount++)
                     {
-                        Folders SubFolds = fld.Folders;
+                        Folders oSubFolders = fld.Folders;
                         // Each segment indexes its parent's Folders by name. A missing name throws
                         // and the catch returns null.
-                        fld = SubFolds[folders[fCount]] as Folder;
+                        fld = oSubFolders[folders[fCount]] as Folder;
                         if (fld == null)
                         {
                             return null;
