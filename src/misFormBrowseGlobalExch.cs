@@ -16,7 +16,7 @@ namespace OFSbasic
         public Microsoft.Office.Interop.Outlook.Application OutlookApp;
         public misReg RegInfo;
         public string sFolderType;
-        public int iFolderType;
+        public OlItemType iFolderType;
         public Microsoft.Office.Interop.Outlook.Folder oSelFolder;
 
 		/// <summary>
@@ -29,7 +29,7 @@ namespace OFSbasic
             OutlookApp = Application;
             RegInfo = RegA;
             sFolderType = sType;
-            iFolderType = 0;
+            iFolderType = OlItemType.olMailItem;
 		}
 		
         private void misFormBrowseGlobalExch_Load(object sender, EventArgs e)
@@ -38,23 +38,22 @@ namespace OFSbasic
             {
                 TreeNode RootNode;
 
-                // The numbers match OlItemType (0 mail, 1 appointment, 2 contact, 3 task), so
-                // button1_Click can compare them with DefaultItemType.
+                // button1_Click compares this with the chosen folder's DefaultItemType.
                 switch (sFolderType)
                 {
                     case "Calendar":
-                        iFolderType = 1;
+                        iFolderType = OlItemType.olAppointmentItem;
                         break;
                     case "Contacts":
-                        iFolderType = 2;
+                        iFolderType = OlItemType.olContactItem;
                         break;
                     case "Tasks":
-                        iFolderType = 3;
+                        iFolderType = OlItemType.olTaskItem;
                         break;
                     case "Email":
-                        iFolderType = 0;
+                        iFolderType = OlItemType.olMailItem;
                         break;
-                    // An unrecognised type keeps 0, so only mail folders are accepted.
+                    // An unrecognised type keeps olMailItem, so only mail folders are accepted.
                     default:
                         break;
                 }
@@ -91,7 +90,7 @@ namespace OFSbasic
             oFolder = fnGetFolderFromPath(Node.FullPath);
             // A path that cannot be resolved gives null and gets the same message. The dialog
             // stays open.
-            if (oFolder != null && (int)oFolder.DefaultItemType == iFolderType)
+            if (oFolder != null && oFolder.DefaultItemType == iFolderType)
             {
                 oSelFolder = oFolder;
             }
