@@ -736,8 +736,8 @@ namespace OFSbasic
                                 break;
                             }
 
-                            Outlook.UserProperty oExpectedEp = oItem.UserProperties.Find("OrigEntryId", Type.Missing);
-                            if (oExpectedEp != null)
+                            Outlook.UserProperty oUserProp = oItem.UserProperties.Find("OrigEntryId", Type.Missing);
+                            if (oUserProp != null)
                             {
                                 string sLinkToCheck = oItem.UserProperties["OrigEntryId"].Value.ToString();
                                 GContact.ContactEntry oGmatchItem = null;
@@ -827,7 +827,7 @@ namespace OFSbasic
                                 fnAddGoogleContactItem(oService, iShareNo, oItem, false, true);
                                 oItem.Close(Outlook.OlInspectorClose.olDiscard);
                             }
-                            oExpectedEp = null;
+                            oUserProp = null;
 
                             iHitCount++;
                         }

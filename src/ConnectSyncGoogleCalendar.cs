@@ -34,15 +34,15 @@ namespace OFSbasic
 				if (RegInfo.iPromptErrors == 1)
 					RegInfo.fnWriteMessageToLogFile("Start of SyncGoogleGlobalToLocalCalendar");
 
-		    	EventQuery uQuery = new EventQuery();
-		    	CalendarService uService = new CalendarService("misOFS");
+		    	EventQuery oQuery = new EventQuery();
+		    	CalendarService oService = new CalendarService("misOFS");
 
 				if ( RegInfo.iPromptErrors == 1 )
 					RegInfo.fnWriteMessageToLogFile( "Using Google Uri [" + RegInfo.misShares[iShareNo].sGFolder + "]" );
 
-				uService.setUserCredentials( RegInfo.misShares[iShareNo].sGoogleUser , RegInfo.misShares[iShareNo].sGooglePswd );
+				oService.setUserCredentials( RegInfo.misShares[iShareNo].sGoogleUser , RegInfo.misShares[iShareNo].sGooglePswd );
 
-				uQuery.Uri = new Uri( RegInfo.misShares[iShareNo].sGFolder );
+				oQuery.Uri = new Uri( RegInfo.misShares[iShareNo].sGFolder );
 
                 // A folder that is not a Folder gives null here. The first use of Items then
                 // throws, and the outer catch logs it.
@@ -72,12 +72,12 @@ namespace OFSbasic
                 if (RegInfo.iPromptErrors == 1)
                     RegInfo.fnWriteMessageToLogFile("SyncGoogleGlobalToLocalCalendar FilterB = [" + sRestriction2 + "]");
 
-                uQuery.StartDate = oBackDate;
-                uQuery.EndDate = oForwardDate;
+                oQuery.StartDate = oBackDate;
+                oQuery.EndDate = oForwardDate;
                 // The saved offset counts entries in feed order, so the order must be the same on
                 // every run. Otherwise the skipped entries would not be the ones already synced.
-                uQuery.SortOrder = CalendarSortOrder.ascending;
-                Google.GData.Calendar.EventFeed calFeed = uService.Query(uQuery);
+                oQuery.SortOrder = CalendarSortOrder.ascending;
+                Google.GData.Calendar.EventFeed calFeed = oService.Query(oQuery);
 
                 // Iterate through each feed, then entry, and print its detail.
                 while ((calFeed != null) && (calFeed.Entries.Count > 0))
@@ -175,8 +175,8 @@ namespace OFSbasic
                     // returned.
                     if (calFeed.NextChunk != null)
                     {
-                        uQuery.Uri = new Uri(calFeed.NextChunk);
-                        calFeed = uService.Query(uQuery);
+                        oQuery.Uri = new Uri(calFeed.NextChunk);
+                        calFeed = oService.Query(oQuery);
                     }
                     else
                         calFeed = null;
@@ -220,15 +220,15 @@ namespace OFSbasic
 				if (RegInfo.iPromptErrors == 1)
 					RegInfo.fnWriteMessageToLogFile("Start of SyncGoogleLocalToGlobalCalendar");
 
-		    	EventQuery uQuery = new EventQuery();
-		    	CalendarService uService = new CalendarService("misOFS");
+		    	EventQuery oQuery = new EventQuery();
+		    	CalendarService oService = new CalendarService("misOFS");
 
 				if ( RegInfo.iPromptErrors == 1 )
 					RegInfo.fnWriteMessageToLogFile( "Using Google Uri [" + RegInfo.misShares[iShareNo].sGFolder + "]" );
 
-				uService.setUserCredentials( RegInfo.misShares[iShareNo].sGoogleUser , RegInfo.misShares[iShareNo].sGooglePswd );
+				oService.setUserCredentials( RegInfo.misShares[iShareNo].sGoogleUser , RegInfo.misShares[iShareNo].sGooglePswd );
 
-				uQuery.Uri = new Uri( RegInfo.misShares[iShareNo].sGFolder );
+				oQuery.Uri = new Uri( RegInfo.misShares[iShareNo].sGFolder );
 
                 Microsoft.Office.Interop.Outlook.Folder oLFolder = _Application.Session.GetFolderFromID(RegInfo.misShares[iShareNo].sLFolderId, RegInfo.misShares[iShareNo].sLStoreId) as Microsoft.Office.Interop.Outlook.Folder;
 
@@ -308,8 +308,8 @@ namespace OFSbasic
                             Google.GData.Calendar.EventEntry oEntry = null;
                             try
                             {
-                                uQuery.Uri = new Uri(sOrigEntryId);
-                                Google.GData.Calendar.EventFeed oFeed = uService.Query(uQuery);
+                                oQuery.Uri = new Uri(sOrigEntryId);
+                                Google.GData.Calendar.EventFeed oFeed = oService.Query(oQuery);
                                 if ((oFeed != null) && (oFeed.Entries.Count > 0))
                                     oEntry = (Google.GData.Calendar.EventEntry)oFeed.Entries[0];
                                 else
@@ -330,7 +330,7 @@ namespace OFSbasic
                             {
                                 if (RegInfo.iPromptErrors == 1)
                                     RegInfo.fnWriteMessageToLogFile("Adding Global Item Subject=[" + oItem.Subject + "] Start[" + oItem.Start.ToString() + "] End[" + oItem.End.ToString() + "]");
-                                fnAddGoogleCalendarItem(uService, iShareNo, oItem, false, true);
+                                fnAddGoogleCalendarItem(oService, iShareNo, oItem, false, true);
                                 // The add call has already saved the OrigEntryId change, so
                                 // discarding on close loses nothing written there.
                                 oItem.Close(Microsoft.Office.Interop.Outlook.OlInspectorClose.olDiscard);
@@ -364,7 +364,7 @@ namespace OFSbasic
                         {
                             if (RegInfo.iPromptErrors == 1)
                                 RegInfo.fnWriteMessageToLogFile("No OrigEntryId for Subject[" + oItem.Subject + "] Start [" + oItem.Start.ToString() + "]");
-                            fnAddGoogleCalendarItem(uService, iShareNo, oItem, false, true);
+                            fnAddGoogleCalendarItem(oService, iShareNo, oItem, false, true);
                             oItem.Close(Microsoft.Office.Interop.Outlook.OlInspectorClose.olDiscard);
                         }
                         oUserProp = null;

@@ -409,8 +409,8 @@ namespace OFSbasic
 
                 }
 
-                string sU = "";
-                string sT = "";
+                string sUntilDate = "";
+                string sUntilTime = "";
                 // build rrule 
                 if (sRrule.Length > 0)
                 {
@@ -493,9 +493,9 @@ namespace OFSbasic
                             {
                                 // A trailing "Z" after HHmmss marks a UTC time, which is turned
                                 // into local time; without it the time is local already.
-                                sU = s.Substring(4, 2) + "-" + s.Substring(6, 2) + "-" + s.Substring(0, 4);
-                                sT = s.Substring(9, 2) + ":" + s.Substring(11, 2) + ":" + s.Substring(13, 2);
-                                dtUntil = DateTime.Parse(sU + " " + sT, CultureInfo.InvariantCulture);
+                                sUntilDate = s.Substring(4, 2) + "-" + s.Substring(6, 2) + "-" + s.Substring(0, 4);
+                                sUntilTime = s.Substring(9, 2) + ":" + s.Substring(11, 2) + ":" + s.Substring(13, 2);
+                                dtUntil = DateTime.Parse(sUntilDate + " " + sUntilTime, CultureInfo.InvariantCulture);
                                 if (s.EndsWith("Z"))
                                 {
                                     dtUntil = DateTime.SpecifyKind(dtUntil, DateTimeKind.Utc).ToLocalTime();
@@ -503,9 +503,9 @@ namespace OFSbasic
                             }
                             else
                             {
-                                sU = s.Substring(4, 2) + "-" + s.Substring(6, 2) + "-" + s.Substring(0, 4);
-                                sT = "00:00:00";
-                                dtUntil = DateTime.Parse(sU + " " + sT, CultureInfo.InvariantCulture);
+                                sUntilDate = s.Substring(4, 2) + "-" + s.Substring(6, 2) + "-" + s.Substring(0, 4);
+                                sUntilTime = "00:00:00";
+                                dtUntil = DateTime.Parse(sUntilDate + " " + sUntilTime, CultureInfo.InvariantCulture);
                             }
                         }
                     }
